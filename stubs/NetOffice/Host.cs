@@ -22,12 +22,11 @@ namespace NetOffice.StandIn
 {
     public class OfficeHost
     {
-        private readonly string file;
         private Array custom = new object[0];
 
         public OfficeHost(string applicationName, string file)
         {
-            this.file = file;
+            FileName = file;
             Name = applicationName.ToLowerInvariant();
             Panes = new CTPFactoryHost();
             string text = File.Exists(file) ? File.ReadAllText(file) : "";
@@ -40,6 +39,8 @@ namespace NetOffice.StandIn
         }
 
         public string Name { get; private set; }
+
+        public string FileName { get; private set; }
 
         public COMObject Application { get; private set; }
 
@@ -77,7 +78,7 @@ namespace NetOffice.StandIn
             foreach (var connection in Addins)
                 ((IDTExtensibility2)connection.Addin).OnStartupComplete(ref custom);
             if (Word != null)
-                Word.Open(File.Exists(file) ? File.ReadAllText(file) : "", !File.Exists(file));
+                Word.Open(File.Exists(FileName) ? File.ReadAllText(FileName) : "", !File.Exists(FileName));
         }
 
         public void RaiseWindowActivate()
@@ -101,7 +102,7 @@ namespace NetOffice.StandIn
         {
             foreach (var connection in Addins)
                 ((IDTExtensibility2)connection.Addin).OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
-            File.WriteAllText(file, DocumentText + Environment.NewLine);
+            File.WriteAllText(FileName, DocumentText + Environment.NewLine);
         }
 
         /// <summary>What regasm does: calls the add-in's [ComRegisterFunction] or [ComUnregisterFunction].</summary>
