@@ -15,7 +15,7 @@ namespace com.dalvarel.spellchecker
 {
     internal class ExcelAddin
     {
-        public void convertToUtf8(Application app)
+        public void convertToUtf8(NetOffice.ExcelApi.Application app)
         {
             // Only a Yes answer starts the conversion; No leaves the workbook untouched.
             if (MessageBox.Show(Resources.AgreeToConvertUnicode, "Microsoft Office Excel", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
@@ -82,7 +82,7 @@ namespace com.dalvarel.spellchecker
         }
 
 
-        internal void checkDoc(Application app)
+        internal void checkDoc(NetOffice.ExcelApi.Application app)
         {
             try
             {

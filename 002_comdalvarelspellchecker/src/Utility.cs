@@ -615,7 +615,7 @@ namespace com.dalvarel.spellchecker
             {
                 using (Ping pingSender = new Ping())
                 {
-                    PingReply reply = pingSender.Send("8.8.8.8", 3000);
+                    PingReply reply = pingSender.Send(Properties.Settings.Default.OnlineCheckAddress, 3000);
                     return (reply.Status == IPStatus.Success);
                 }
             }

@@ -42,7 +42,7 @@ namespace com.dalvarel.spellchecker
 
         private Addin ParentAddin { get; set; }
 
-        public void OnConnection(NetOffice.COMObject application, NetOffice.OfficeApi._CustomTaskPane definition, params object[] customArguments)
+        public void OnConnection(NetOffice.ICOMObject application, NetOffice.OfficeApi._CustomTaskPane definition, params object[] customArguments)
         {
             if (customArguments.Length > 0)
             {

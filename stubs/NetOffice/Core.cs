@@ -12,8 +12,35 @@ namespace NetOffice
 
     public class COMObject : ICOMObject
     {
+        public Invoker Invoker
+        {
+            get { return Invoker.Default; }
+        }
+
         public virtual void Dispose()
         {
+        }
+    }
+
+    /// <summary>Late-bound calls, by reflection on the stand-in's objects.</summary>
+    public class Invoker
+    {
+        public static readonly Invoker Default = new Invoker();
+
+        public object PropertyGet(object comObject, string name, object[] paramsArray)
+        {
+            return comObject.GetType().GetProperty(name).GetValue(comObject, paramsArray);
+        }
+    }
+
+    public class Core
+    {
+        public static readonly Core Default = new Core();
+
+        /// <summary>The stand-in's objects need no wrapper: the proxy is the object.</summary>
+        public COMObject CreateObjectFromComProxy(ICOMObject caller, object comProxy)
+        {
+            return comProxy as COMObject;
         }
     }
 

@@ -1,4 +1,5 @@
-// Stand-in for the Office application itself: it opens a text file in stand-in Word or PowerPoint,
+// Stand-in for the Office application itself: it opens a text file in stand-in Word, PowerPoint,
+// Excel or Outlook,
 // loads add-ins by ProgId and runs Office's sequence (OnConnection; GetCustomUI and the ribbon's
 // onLoad; CTPFactoryAvailable; OnAddInsUpdate; OnStartupComplete), shows one window with the
 // ribbon, the document, the task panes and the "Text" context menu, and on close runs
@@ -34,6 +35,13 @@ namespace NetOffice.StandIn
                 Application = new WordApi.Application();
             else if (Name == "powerpoint")
                 Application = Documents.ReadPresentation(text);
+            else if (Name == "excel")
+                Application = Documents.ReadWorkbook(text);
+            else if (Name == "outlook")
+            {
+                Application = new OutlookApi.Application();
+                Outlook.Open(text);
+            }
             else
                 throw new ArgumentException("Unknown application " + applicationName);
         }
@@ -58,6 +66,22 @@ namespace NetOffice.StandIn
             get { return Application as PowerPointApi.Application; }
         }
 
+        public ExcelApi.Application Excel
+        {
+            get { return Application as ExcelApi.Application; }
+        }
+
+        public OutlookApi.Application Outlook
+        {
+            get { return Application as OutlookApi.Application; }
+        }
+
+        private static readonly Dictionary<string, string> ribbonIds = new Dictionary<string, string>
+        {
+            { "word", "Microsoft.Word.Document" }, { "powerpoint", "Microsoft.PowerPoint.Presentation" },
+            { "excel", "Microsoft.Excel.Workbook" }, { "outlook", "Microsoft.Outlook.Mail.Compose" }
+        };
+
         /// <summary>Office's start: each add-in is connected in the order named, then all are told
         /// that start-up is complete, then the document named on the command line opens.</summary>
         public void Load(params string[] progIds)
@@ -68,7 +92,7 @@ namespace NetOffice.StandIn
                 var connection = new AddinConnection(addin);
                 Addins.Add(connection);
                 ((IDTExtensibility2)addin).OnConnection(Application, ext_ConnectMode.ext_cm_Startup, connection, ref custom);
-                var ribbonXml = (addin as IRibbonExtensibility)?.GetCustomUI(Name == "word" ? "Microsoft.Word.Document" : "Microsoft.PowerPoint.Presentation");
+                var ribbonXml = (addin as IRibbonExtensibility)?.GetCustomUI(ribbonIds[Name]);
                 if (!string.IsNullOrEmpty(ribbonXml))
                     connection.Ribbon = new RibbonHost(addin, ribbonXml);
                 (addin as ICustomTaskPaneConsumer)?.CTPFactoryAvailable(Panes);
@@ -78,21 +102,25 @@ namespace NetOffice.StandIn
             foreach (var connection in Addins)
                 ((IDTExtensibility2)connection.Addin).OnStartupComplete(ref custom);
             if (Word != null)
-                Word.Open(File.Exists(FileName) ? File.ReadAllText(FileName) : "", !File.Exists(FileName));
+                Word.Open(File.Exists(FileName) ? File.ReadAllText(FileName) : "", !File.Exists(FileName), Path.GetFileName(FileName));
         }
 
         public void RaiseWindowActivate()
         {
             Word?.RaiseWindowActivate();
             PowerPoint?.RaiseWindowActivate();
+            Excel?.RaiseWindowActivate();
         }
 
         public string DocumentText
         {
             get
             {
-                if (Word != null)
-                    return Word.ActiveDocument.Content.Text.TrimEnd('\r').Replace("\r", Environment.NewLine);
+                var document = Word != null ? Word.ActiveDocument : (WordApi.Document)Outlook?.ActiveInspector().WordEditor;
+                if (document != null)
+                    return document.Content.Text.TrimEnd('\r').Replace("\r", Environment.NewLine);
+                if (Excel != null)
+                    return Documents.WriteWorkbook(Excel.ActiveWorkbook);
                 return Documents.WritePresentation(PowerPoint.ActivePresentation);
             }
         }
@@ -151,9 +179,56 @@ namespace NetOffice.StandIn
     }
 
     /// <summary>The plainest text forms of the documents: for PowerPoint, a text box a line, "| a | b |"
-    /// lines for the rows of a table, and "---" between slides.</summary>
+    /// lines for the rows of a table, "notes: " and "chart: a | b" lines for a slide's notes and a
+    /// chart's data; for Excel, tab-separated rows and "@" lines for text boxes; "---" between slides
+    /// or sheets.</summary>
     public static class Documents
     {
+        public static ExcelApi.Application ReadWorkbook(string text)
+        {
+            var application = new ExcelApi.Application();
+            int sheetNumber = 0;
+            foreach (var block in text.Replace("\r", "").Split(new[] { "\n---\n" }, StringSplitOptions.None))
+            {
+                var sheet = new ExcelApi.Worksheet("Sheet" + ++sheetNumber);
+                application.ActiveWorkbook.Sheets.Add(sheet);
+                int row = 0;
+                foreach (var line in block.Split('\n').Where(l => l != ""))
+                {
+                    if (line.StartsWith("@"))
+                    {
+                        sheet.Shapes.AddTextbox(line.Substring(1));
+                        continue;
+                    }
+                    var cells = line.Split('\t');
+                    row++;
+                    for (int i = 0; i < cells.Length; i++)
+                    {
+                        double number;
+                        if (cells[i] != "")
+                            sheet.Cells[row, i + 1].Value2 = double.TryParse(cells[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number) ? (object)number : cells[i];
+                    }
+                }
+            }
+            return application;
+        }
+
+        public static string WriteWorkbook(ExcelApi.Workbook workbook)
+        {
+            var sheets = new List<string>();
+            foreach (var sheet in workbook.Sheets)
+            {
+                var used = sheet.UsedRange;
+                var lines = new List<string>();
+                for (int row = 1; row < used.Row + used.Rows.Count; row++)
+                    lines.Add(string.Join("\t", Enumerable.Range(1, used.Column + used.Columns.Count - 1)
+                        .Select(column => Convert.ToString(sheet.Cells[row, column].Value2, System.Globalization.CultureInfo.InvariantCulture))));
+                lines.AddRange(sheet.Shapes.Select(s => "@" + s.TextFrame.Characters().Text));
+                sheets.Add(string.Join(Environment.NewLine, lines));
+            }
+            return string.Join(Environment.NewLine + "---" + Environment.NewLine, sheets);
+        }
+
         public static PowerPointApi.Application ReadPresentation(string text)
         {
             var application = new PowerPointApi.Application();
@@ -168,6 +243,10 @@ namespace NetOffice.StandIn
                     application.ActivePresentation.Slides.Add(slide);
                     table = null;
                 }
+                else if (line.StartsWith("notes: "))
+                    slide.NotesPage.Shapes.AddPlaceholder(line.Substring(7));
+                else if (line.StartsWith("chart: "))
+                    slide.Shapes.AddChart(line.Substring(7).Split('|').Select(c => c.Trim()).ToArray());
                 else if (line.StartsWith("|"))
                 {
                     table = table ?? slide.Shapes.AddTable();
@@ -191,12 +270,18 @@ namespace NetOffice.StandIn
                     lines.Add("---");
                 foreach (var shape in slide.Shapes)
                 {
-                    if (shape.Table == null)
+                    if (shape.Chart != null)
+                    {
+                        var data = ((ExcelApi.Workbook)shape.Chart.ChartData.Workbook).Sheets[1];
+                        lines.Add("chart: " + string.Join(" | ", Enumerable.Range(1, data.UsedRange.Columns.Count).Select(c => data.Cells[1, c].Value2)));
+                    }
+                    else if (shape.Table == null)
                         lines.Add(shape.TextFrame.TextRange.Text);
                     else
                         foreach (var row in shape.Table.Rows)
                             lines.Add("| " + string.Join(" | ", row.Cells.Select(c => c.Shape.TextFrame.TextRange.Text)) + " |");
                 }
+                lines.AddRange(slide.NotesPage.Shapes.Select(s => "notes: " + s.TextFrame.TextRange.Text));
             }
             return string.Join(Environment.NewLine, lines);
         }
@@ -364,13 +449,13 @@ namespace NetOffice.StandIn
         public HostWindow(OfficeHost host)
         {
             this.host = host;
-            Text = (host.Word != null ? "Word" : "PowerPoint") + " (stand-in)";
+            Text = host.Application.GetType().Namespace.Replace("NetOffice.", "").Replace("Api", "") + " (stand-in)";
             Size = new Size(1000, 700);
             view = new TextBox { Multiline = true, ReadOnly = true, Dock = DockStyle.Fill, ScrollBars = ScrollBars.Vertical, Font = new Font(FontFamily.GenericSansSerif, 11) };
             panes = new Panel { Dock = DockStyle.Right, Width = 300, Visible = false };
             Controls.Add(view);
             Controls.Add(panes);
-            foreach (var connection in host.Addins.Where(c => c.Ribbon != null))
+            foreach (var connection in host.Addins.Where(c => c.Ribbon != null).Reverse())
                 Controls.Add(connection.Ribbon.Panel);
             host.Panes.Changed += p => ShowPanes();
             ShowPanes();
@@ -391,10 +476,12 @@ namespace NetOffice.StandIn
         private void ShowPanes()
         {
             panes.Controls.Clear();
-            foreach (var pane in host.Panes.Panes.Where(p => p.Visible && !p.Deleted))
+            var visible = host.Panes.Panes.Where(p => p.Visible && !p.Deleted).ToList();
+            foreach (var pane in visible)
             {
                 var control = (Control)pane.ContentControl;
-                control.Dock = DockStyle.Fill;
+                control.Dock = DockStyle.Top;
+                control.Height = panes.Height / visible.Count;
                 panes.Width = Math.Max(pane.Width, 250);
                 panes.Controls.Add(control);
             }

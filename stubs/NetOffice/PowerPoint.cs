@@ -27,6 +27,13 @@ namespace NetOffice.PowerPointApi
 
         public Presentation ActivePresentation { get; private set; }
 
+        public bool Active { get; private set; }
+
+        public void Activate()
+        {
+            Active = true;
+        }
+
         public void RaiseWindowActivate()
         {
             WindowActivateEvent?.Invoke(ActivePresentation, ActiveWindow);
@@ -76,6 +83,19 @@ namespace NetOffice.PowerPointApi
         public Slide()
         {
             Shapes = new Shapes();
+            NotesPage = new NotesPage();
+        }
+
+        public Shapes Shapes { get; private set; }
+
+        public NotesPage NotesPage { get; private set; }
+    }
+
+    public class NotesPage : COMObject
+    {
+        public NotesPage()
+        {
+            Shapes = new Shapes();
         }
 
         public Shapes Shapes { get; private set; }
@@ -86,6 +106,26 @@ namespace NetOffice.PowerPointApi
         public Shape AddTextbox(string text)
         {
             var shape = new Shape(MsoShapeType.msoTextBox, text);
+            Add(shape);
+            return shape;
+        }
+
+        public Shape AddPlaceholder(string text)
+        {
+            var shape = new Shape(MsoShapeType.msoPlaceholder, text);
+            Add(shape);
+            return shape;
+        }
+
+        /// <summary>A chart whose data sheet holds the given row of cells.</summary>
+        public Shape AddChart(params string[] cells)
+        {
+            var sheet = new ExcelApi.Worksheet("Sheet1");
+            for (int i = 0; i < cells.Length; i++)
+                sheet.Cells[1, i + 1].Value2 = cells[i];
+            var chart = new Chart();
+            ((ExcelApi.Workbook)chart.ChartData.Workbook).Sheets.Add(sheet);
+            var shape = new Shape(MsoShapeType.msoChart, null) { Chart = chart };
             Add(shape);
             return shape;
         }
@@ -112,6 +152,35 @@ namespace NetOffice.PowerPointApi
         public TextFrame TextFrame { get; private set; }
 
         public Table Table { get; internal set; }
+
+        public Chart Chart { get; internal set; }
+    }
+
+    public class Chart : COMObject
+    {
+        public Chart()
+        {
+            ChartData = new ChartData();
+        }
+
+        public ChartData ChartData { get; private set; }
+    }
+
+    public class ChartData : COMObject
+    {
+        public ChartData()
+        {
+            Workbook = new ExcelApi.Workbook();
+        }
+
+        public object Workbook { get; private set; }
+
+        public bool Activated { get; private set; }
+
+        public void Activate()
+        {
+            Activated = true;
+        }
     }
 
     public class TextFrame : COMObject

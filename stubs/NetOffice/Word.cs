@@ -2,7 +2,9 @@
 // by '\r', with a font for every character. Ranges are live: an edit moves the ranges after it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using NetOffice.OfficeApi;
 using NetOffice.WordApi.Enums;
 
@@ -18,7 +20,12 @@ namespace NetOffice.WordApi
     public delegate void Application_NewDocumentEventHandler(Document Doc);
     public delegate void Application_WindowBeforeRightClickEventHandler(Selection Sel, ref bool Cancel);
 
-    public class Application : COMObject
+    public class _Application : COMObject
+    {
+        public Template NormalTemplate { get; protected set; }
+    }
+
+    public class Application : _Application
     {
         public Application()
         {
@@ -26,6 +33,19 @@ namespace NetOffice.WordApi
             NormalTemplate = new Template();
             ShowWindowsInTaskbar = true;
             ActiveWindow = new Window();
+            Options = new Options();
+            Documents = new Documents();
+        }
+
+        public Options Options { get; private set; }
+
+        public Documents Documents { get; private set; }
+
+        public int ScreenRefreshes { get; private set; }
+
+        public void ScreenRefresh()
+        {
+            ScreenRefreshes++;
         }
 
         public event Application_WindowActivateEventHandler WindowActivateEvent;
@@ -34,8 +54,6 @@ namespace NetOffice.WordApi
         public event Application_WindowBeforeRightClickEventHandler WindowBeforeRightClickEvent;
 
         public CommandBars CommandBars { get; private set; }
-
-        public Template NormalTemplate { get; private set; }
 
         public bool ShowWindowsInTaskbar { get; set; }
 
@@ -46,9 +64,10 @@ namespace NetOffice.WordApi
         public Selection Selection { get; private set; }
 
         /// <summary>The host opens a document (one paragraph a line of text).</summary>
-        public Document Open(string text, bool isNew = false)
+        public Document Open(string text, bool isNew = false, string name = "Document1")
         {
-            ActiveDocument = new Document(this, text);
+            ActiveDocument = new Document(this, text) { Name = name };
+            Documents.Add(ActiveDocument);
             Selection = new Selection(ActiveDocument);
             if (isNew)
                 NewDocumentEvent?.Invoke(ActiveDocument);
@@ -77,6 +96,17 @@ namespace NetOffice.WordApi
         public bool Saved { get; set; }
     }
 
+    public class Options : COMObject
+    {
+        public bool CheckSpellingAsYouType { get; set; }
+        public bool SuggestSpellingCorrections { get; set; }
+        public bool CheckGrammarAsYouType { get; set; }
+    }
+
+    public class Documents : Collection<Document>
+    {
+    }
+
     public class Window : COMObject
     {
     }
@@ -86,6 +116,17 @@ namespace NetOffice.WordApi
         private readonly StringBuilder text = new StringBuilder();
         private readonly List<string> fonts = new List<string>();
         private readonly List<WeakReference> ranges = new List<WeakReference>();
+
+        /// <summary>Wraps the document behind a late-bound proxy, such as an Outlook inspector's WordEditor.</summary>
+        public Document(ICOMObject parentObject, object comProxy, Type comProxyType)
+        {
+            var document = (Document)comProxy;
+            Application = document.Application;
+            Name = document.Name;
+            text = document.text;
+            fonts = document.fonts;
+            ranges = document.ranges;
+        }
 
         internal Document(Application application, string content)
         {
@@ -97,6 +138,28 @@ namespace NetOffice.WordApi
         }
 
         public Application Application { get; private set; }
+
+        public string Name { get; set; }
+
+        public bool SpellingChecked { get; set; }
+
+        public bool ShowSpellingErrors { get; set; }
+
+        public bool LanguageDetected { get; set; }
+
+        public bool TrackRevisions { get; set; }
+
+        public bool TrackFormatting { get; set; }
+
+        /// <summary>Spelling itself is Word's: the stand-in only marks the document checked.</summary>
+        public void CheckSpelling()
+        {
+            SpellingChecked = true;
+        }
+
+        public void Activate()
+        {
+        }
 
         public Range Content
         {
@@ -222,6 +285,54 @@ namespace NetOffice.WordApi
         public Font Font
         {
             get { return new Font(this); }
+        }
+
+        private static readonly XNamespace w = "http://schemas.microsoft.com/office/word/2003/wordml";
+
+        /// <summary>The range as WordprocessingML: a paragraph for every '\r', a run for every font.</summary>
+        public string get_XML(bool DataOnly = false)
+        {
+            var body = new XElement(w + "body");
+            XElement paragraph = null;
+            for (int i = start; i < end; i++)
+            {
+                paragraph = paragraph ?? new XElement(w + "p");
+                char c = document.GetText(i, i + 1)[0];
+                if (c == '\r')
+                {
+                    body.Add(paragraph);
+                    paragraph = null;
+                    continue;
+                }
+                string font = document.GetFont(i, i + 1);
+                var run = paragraph.Elements().LastOrDefault();
+                if (run == null || (string)run.Element(w + "rPr").Element(w + "rFonts").Attribute(w + "ascii") != font)
+                    paragraph.Add(run = new XElement(w + "r", new XElement(w + "rPr", new XElement(w + "rFonts", new XAttribute(w + "ascii", font))), new XElement(w + "t", "")));
+                run.Element(w + "t").Value += c;
+            }
+            if (paragraph != null)
+                body.Add(paragraph);
+            return new XDocument(new XElement(w + "wordDocument", new XAttribute(XNamespace.Xmlns + "w", w), body)).ToString();
+        }
+
+        /// <summary>Replaces the range with the paragraphs and runs of WordprocessingML.</summary>
+        public void InsertXML(string XML, object Transform = null)
+        {
+            int at = start, oldEnd = end;
+            var paragraphs = XDocument.Parse(XML).Descendants(w + "p").ToList();
+            document.Replace(start, end, "", "");
+            foreach (var paragraph in paragraphs)
+            {
+                foreach (var run in paragraph.Elements(w + "r"))
+                {
+                    string value = string.Concat(run.Elements(w + "t").Select(t => t.Value));
+                    document.Replace(at, at, value, (string)run.Descendants(w + "rFonts").Select(f => f.Attribute(w + "ascii")).FirstOrDefault() ?? "Times New Roman");
+                    at += value.Length;
+                }
+                document.Replace(at, at, "\r", "Times New Roman");
+                at++;
+            }
+            end = at;
         }
     }
 

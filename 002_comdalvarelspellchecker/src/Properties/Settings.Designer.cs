@@ -36,5 +36,14 @@ namespace com.dalvarel.spellchecker.Properties
                 return ((string)(this["ValmeRelExcelPlugin_PelribexToliService_PelribexDictService"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("8.8.8.8")]
+        public string OnlineCheckAddress {
+            get {
+                return ((string)(this["OnlineCheckAddress"]));
+            }
+        }
     }
 }
