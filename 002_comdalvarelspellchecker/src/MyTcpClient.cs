@@ -6,11 +6,11 @@ namespace com.dalvarel.spellchecker
 {
     class MyTcpClient
     {
-        private static string DEFAULT_HOSTNAME = "spell-server.example";
-        private static int DEFAULT_PORT = 9876;
+        private static string DEFAULT_HOSTNAME = Properties.Settings.Default.SpellServerHostName;
+        private static int DEFAULT_PORT = Properties.Settings.Default.SpellServerPort;
 
-        private static string TRIAL_HOSTNAME = "trial-server.example";
-        private static int TRIAL_PORT = 80;
+        private static string TRIAL_HOSTNAME = Properties.Settings.Default.TrialHostName;
+        private static int TRIAL_PORT = Properties.Settings.Default.TrialPort;
 
         static void Main()
         {

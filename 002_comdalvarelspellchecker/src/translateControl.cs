@@ -239,7 +239,7 @@ namespace com.dalvarel.spellchecker
                     {
                         ParentAddin.btnTrans_Click(true, wordSelection.Text, eventId);
                     }
-                    Translation.getInstance().translate(wordSelection.Text, dataGridView1);
+                    else go(wordSelection.Text, eventId);
                 }
                 catch (Exception ex)
                 {

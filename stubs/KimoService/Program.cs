@@ -140,19 +140,23 @@ namespace KimoService
                 return false;
             try
             {
-                byte[] data = Convert.FromBase64String(message.Replace("-", "/"));
-                using (var rijndael = new RijndaelManaged { Mode = CipherMode.CFB, BlockSize = 128, FeedbackSize = 128, KeySize = 192 })
-                using (var decryptor = rijndael.CreateDecryptor(data.Take(24).ToArray(), data.Skip(24).Take(16).ToArray()))
-                {
-                    byte[] plain = decryptor.TransformFinalBlock(data, 40, data.Length - 40);
-                    var sent = DateTime.Parse(Encoding.ASCII.GetString(plain), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
-                    return Math.Abs((DateTime.UtcNow - sent).TotalMinutes) <= 10;
-                }
+                var sent = DateTime.Parse(Decrypt(message), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
+                return Math.Abs((DateTime.UtcNow - sent).TotalMinutes) <= 10;
             }
             catch (Exception)
             {
                 return false;
             }
+        }
+
+        /// <summary>Reads what Crypt.encrypt made: Base64 with '-' for '/', of a 24-byte key, a 16-byte IV
+        /// and the text encrypted with them (Rijndael, CFB).</summary>
+        public static string Decrypt(string message)
+        {
+            byte[] data = Convert.FromBase64String(message.Replace("-", "/"));
+            using (var rijndael = new RijndaelManaged { Mode = CipherMode.CFB, BlockSize = 128, FeedbackSize = 128, KeySize = 192 })
+            using (var decryptor = rijndael.CreateDecryptor(data.Take(24).ToArray(), data.Skip(24).Take(16).ToArray()))
+                return Encoding.ASCII.GetString(decryptor.TransformFinalBlock(data, 40, data.Length - 40));
         }
 
         private static string Md5(string text)

@@ -480,8 +480,8 @@ namespace NetOffice.StandIn
             foreach (var pane in visible)
             {
                 var control = (Control)pane.ContentControl;
-                control.Dock = DockStyle.Top;
-                control.Height = panes.Height / visible.Count;
+                control.Dock = visible.Count == 1 ? DockStyle.Fill : DockStyle.Top;
+                control.Height = Math.Max(ClientSize.Height / 2, 300);
                 panes.Width = Math.Max(pane.Width, 250);
                 panes.Controls.Add(control);
             }

@@ -45,5 +45,41 @@ namespace com.dalvarel.spellchecker.Properties
                 return ((string)(this["OnlineCheckAddress"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("spell-server.example")]
+        public string SpellServerHostName {
+            get {
+                return ((string)(this["SpellServerHostName"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("9876")]
+        public int SpellServerPort {
+            get {
+                return ((int)(this["SpellServerPort"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("trial-server.example")]
+        public string TrialHostName {
+            get {
+                return ((string)(this["TrialHostName"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("80")]
+        public int TrialPort {
+            get {
+                return ((int)(this["TrialPort"]));
+            }
+        }
     }
 }
