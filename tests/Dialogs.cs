@@ -31,6 +31,18 @@ namespace Tests
             poller.Start();
         }
 
+        /// <summary>Either add-in's activation form: the user tries a key, then closes it.</summary>
+        public static bool TryKeyThenClose(Form form)
+        {
+            if (form.GetType().Name != "ActivationForm")
+                return false;
+            var fields = BindingFlags.NonPublic | BindingFlags.Instance;
+            ((TextBox)form.GetType().GetField("txtKey", fields).GetValue(form)).Text = "ABCDE-FGHIJ-KLMNO";
+            ((Button)form.GetType().GetField("btnActivate", fields).GetValue(form)).PerformClick();
+            form.Close();
+            return true;
+        }
+
         public static string MessageText(Form form)
         {
             var field = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);

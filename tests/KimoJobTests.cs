@@ -23,7 +23,7 @@ namespace Tests
 
         static (OfficeHost, Addin) Connect(string application, string text)
         {
-            using (new Dialogs(KimoLoadTests.TryKeyThenClose))
+            using (new Dialogs(Dialogs.TryKeyThenClose))
             {
                 var host = KimoLoadTests.Start(application, Samples.File(text));
                 host.RaiseWindowActivate();

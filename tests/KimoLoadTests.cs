@@ -24,24 +24,13 @@ namespace Tests
             return host;
         }
 
-        internal static bool TryKeyThenClose(Form form)
-        {
-            var activation = form as ActivationForm;
-            if (activation == null)
-                return false;
-            activation.txtKey.Text = "ABCDE-FGHIJ-KLMNO";
-            activation.btnActivate.PerformClick();
-            activation.Close();
-            return true;
-        }
-
         [Theory]
         [InlineData("word")]
         [InlineData("powerpoint")]
         public void LoadRefusesTheLicenceAndDisablesTheGuardedButtons(string application)
         {
             OfficeHost host;
-            using (var dialogs = new Dialogs(TryKeyThenClose))
+            using (var dialogs = new Dialogs(Dialogs.TryKeyThenClose))
             {
                 host = Start(application, Samples.Word());
                 Assert.Contains(dialogs.Messages, m => m.Contains("түлхүүр буруу"));
@@ -60,7 +49,7 @@ namespace Tests
         [Fact]
         public void ContextMenuItemOpensTheTaskPaneWithTheRightClickedWord()
         {
-            using (var dialogs = new Dialogs(TryKeyThenClose))
+            using (var dialogs = new Dialogs(Dialogs.TryKeyThenClose))
             {
                 var host = Start("word", Samples.Word());
                 host.RaiseWindowActivate();

@@ -37,21 +37,10 @@ namespace Tests
             com.dalvarel.spellchecker.Properties.Settings.Default["OnlineCheckAddress"] = online ? "127.0.0.1" : "offline.invalid";
         }
 
-        internal static bool TryKeyThenClose(Form form)
-        {
-            var activation = form as ActivationForm;
-            if (activation == null)
-                return false;
-            activation.txtKey.Text = "ABCDE-FGHIJ-KLMNO";
-            activation.btnActivate.PerformClick();
-            activation.Close();
-            return true;
-        }
-
         /// <summary>Office starts with the spellchecker; the user tries a key at the activation form and closes it.</summary>
         public static (OfficeHost, Addin) Connect(string application, string text, Dialogs dialogs = null)
         {
-            using (dialogs == null ? new Dialogs(TryKeyThenClose) : null)
+            using (dialogs == null ? new Dialogs(Dialogs.TryKeyThenClose) : null)
             {
                 var host = new OfficeHost(application, Samples.File(text));
                 host.Load("com.dalvarel.spellchecker.Addin");

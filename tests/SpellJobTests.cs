@@ -25,7 +25,7 @@ namespace Tests
         public void LoadRefusesTheLicenceAndShowsTheRibbonAndTheTaskPane(string application)
         {
             OfficeHost host;
-            using (var dialogs = new Dialogs(Spell.TryKeyThenClose))
+            using (var dialogs = new Dialogs(Dialogs.TryKeyThenClose))
             {
                 host = Spell.Connect(application, "Ñàéí", dialogs).Item1;
                 Assert.Contains("Бүтээгдэхүүний түлхүүр буруу байна.", dialogs.Messages);
