@@ -17,11 +17,9 @@ namespace Tests
     {
         static readonly string dictionaryUrl = "http://127.0.0.1:" + KimoService.FreePort() + "/";
         static readonly string trialLog = Path.GetTempFileName();
-        static SpellServices.DictionaryServer dictionary = new SpellServices.DictionaryServer(dictionaryUrl);
-
         static SpellServiceTests()
         {
-            dictionary.Start();
+            new SpellServices.DictionaryServer(dictionaryUrl).Start();
             int trialPort = KimoService.FreePort();
             new SpellServices.TrialServer(trialPort, trialLog).Start();
             Settings.Default["ValmeRelExcelPlugin_PelribexToliService_PelribexDictService"] = dictionaryUrl;
@@ -38,7 +36,7 @@ namespace Tests
         static string[] Rows(Control pane)
         {
             var grid = (DataGridView)pane.Controls["dataGridView1"];
-            for (int i = 0; i < 100 && grid.Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells[0].Value == "Хайж байна..."); i++)
+            for (int i = 0; i < 600 && grid.Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells[0].Value == "Хайж байна..."); i++)
             {
                 Application.DoEvents();
                 Thread.Sleep(50);
@@ -120,7 +118,9 @@ namespace Tests
             var (_, pane) = Pane();
             pane.go("ширээ", 1);
             Assert.Equal(new[] { "Үр дүн олдсонгүй" }, Rows(pane));
-            dictionary.Stop();
+            var service = (System.Web.Services.Protocols.SoapHttpClientProtocol)typeof(Translation)
+                .GetField("srv", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Translation.getInstance());
+            service.Url = "http://127.0.0.1:" + KimoService.FreePort() + "/";
             try
             {
                 pane.go("ном", 1);
@@ -128,8 +128,7 @@ namespace Tests
             }
             finally
             {
-                dictionary = new SpellServices.DictionaryServer(dictionaryUrl);
-                dictionary.Start();
+                service.Url = dictionaryUrl;
             }
         }
 

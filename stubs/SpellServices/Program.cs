@@ -46,11 +46,6 @@ namespace SpellServices
                 .Where(l => l.Trim() != "" && !l.StartsWith("#")).ToList();
         }
 
-        public void Stop()
-        {
-            listener.Close();
-        }
-
         public void Start()
         {
             listener.Start();
