@@ -190,6 +190,7 @@ namespace NetOffice.WordApi
 
         internal void Track(Range range)
         {
+            ranges.RemoveAll(r => !r.IsAlive);
             ranges.Add(new WeakReference(range));
         }
 
@@ -220,7 +221,6 @@ namespace NetOffice.WordApi
             fonts.RemoveRange(start, end - start);
             fonts.InsertRange(start, System.Linq.Enumerable.Repeat(font, value.Length));
             int delta = value.Length - (end - start);
-            ranges.RemoveAll(r => !r.IsAlive);
             foreach (var reference in ranges)
             {
                 var range = (Range)reference.Target;
