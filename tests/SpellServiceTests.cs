@@ -30,6 +30,10 @@ namespace Tests
         static (OfficeHost, translateControl) Pane()
         {
             var (host, _) = Spell.Connect("word", "Би номын сан руу явлаа");
+            // Mono posts to one WindowsFormsSynchronizationContext per process, on the thread of its first control;
+            // xunit may run this test on another, so a plain context hands the translation's end to the pool,
+            // and Translation invokes it on the pane's thread.
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             return (host, (translateControl)host.Panes.Panes.Single(p => !p.Deleted).ContentControl);
         }
 
