@@ -17,14 +17,13 @@ namespace com.dalvarel.kimo
 
         public ExtentionRequestForm(bool isNewRequest, string requestDate)
         {
-            var btnClose = new Button { Text = "Хаах", Size = new Size(175, 28), DialogResult = DialogResult.Cancel };
+            var btnClose = new Button { Text = "Хаах", Location = new Point(197, 76), Size = new Size(175, 28), DialogResult = DialogResult.Cancel };
             if (isNewRequest)
             {
                 txtEmail = new TextBox { Location = new Point(120, 12), Size = new Size(252, 22) };
                 txtPhone = new TextBox { Location = new Point(120, 42), Size = new Size(252, 22) };
                 btnSend = new Button { Text = "Хүсэлт илгээх", Location = new Point(12, 76), Size = new Size(175, 28) };
                 btnSend.Click += btnSend_Click;
-                btnClose.Location = new Point(197, 76);
                 Controls.AddRange(new Control[] {
                     new Label { Text = "И-мэйл:", Location = new Point(12, 15), AutoSize = true }, txtEmail,
                     new Label { Text = "Утас:", Location = new Point(12, 45), AutoSize = true }, txtPhone, btnSend });
@@ -32,7 +31,6 @@ namespace com.dalvarel.kimo
             else
             {
                 Controls.Add(new Label { Text = "Таны сунгалтын хүсэлт " + requestDate + "-нд илгээгдсэн байна. Хариуг хүлээнэ үү.", Location = new Point(12, 12), Size = new Size(360, 56) });
-                btnClose.Location = new Point(197, 76);
             }
             Controls.Add(btnClose);
             CancelButton = btnClose;

@@ -24,13 +24,14 @@ namespace NetOffice.StandIn
     public class OfficeHost
     {
         private Array custom = new object[0];
+        private readonly string text;
 
         public OfficeHost(string applicationName, string file)
         {
             FileName = file;
             Name = applicationName.ToLowerInvariant();
             Panes = new CTPFactoryHost();
-            string text = File.Exists(file) ? File.ReadAllText(file) : "";
+            text = File.Exists(file) ? File.ReadAllText(file) : "";
             if (Name == "word")
                 Application = new WordApi.Application();
             else if (Name == "powerpoint")
@@ -102,7 +103,7 @@ namespace NetOffice.StandIn
             foreach (var connection in Addins)
                 ((IDTExtensibility2)connection.Addin).OnStartupComplete(ref custom);
             if (Word != null)
-                Word.Open(File.Exists(FileName) ? File.ReadAllText(FileName) : "", !File.Exists(FileName), Path.GetFileName(FileName));
+                Word.Open(text, !File.Exists(FileName), Path.GetFileName(FileName));
         }
 
         public void RaiseWindowActivate()
@@ -344,11 +345,6 @@ namespace NetOffice.StandIn
             get { return items[id]; }
         }
 
-        public IEnumerable<string> Ids
-        {
-            get { return items.Keys; }
-        }
-
         public void Invalidate()
         {
             foreach (var id in items.Keys.ToList())
@@ -467,7 +463,7 @@ namespace NetOffice.StandIn
                 view.ContextMenuStrip.Opening += (s, e) => e.Cancel = !FillContextMenu(view.ContextMenuStrip);
             }
             var timer = new Timer { Interval = 300, Enabled = true };
-            timer.Tick += (s, e) => { if (view.Text != host.DocumentText) view.Text = host.DocumentText; };
+            timer.Tick += (s, e) => { string text = host.DocumentText; if (view.Text != text) view.Text = text; };
             Activated += (s, e) => host.RaiseWindowActivate();
             FormClosed += (s, e) => host.Close();
             view.Text = host.DocumentText;
