@@ -461,12 +461,14 @@ namespace NetOffice.StandIn
                 view.ContextMenuStrip = new ContextMenuStrip();
                 view.ContextMenuStrip.Items.Add("");
                 view.ContextMenuStrip.Opening += (s, e) => e.Cancel = !FillContextMenu(view.ContextMenuStrip);
+                view.MouseDown += (s, e) => MoveCaret(e);
             }
             var timer = new Timer { Interval = 300, Enabled = true };
             timer.Tick += (s, e) => { string text = host.DocumentText; if (view.Text != text) view.Text = text; };
             Activated += (s, e) => host.RaiseWindowActivate();
             FormClosed += (s, e) => host.Close();
             view.Text = host.DocumentText;
+            view.Select(0, 0);
         }
 
         private void ShowPanes()
@@ -482,6 +484,14 @@ namespace NetOffice.StandIn
                 panes.Controls.Add(control);
             }
             panes.Visible = panes.Controls.Count > 0;
+        }
+
+        /// <summary>As in Word, a right-click outside the selection puts the caret where it falls.</summary>
+        private void MoveCaret(MouseEventArgs e)
+        {
+            int clicked = view.GetCharIndexFromPosition(e.Location);
+            if (e.Button == MouseButtons.Right && (clicked < view.SelectionStart || clicked >= view.SelectionStart + view.SelectionLength))
+                view.Select(clicked, 0);
         }
 
         /// <summary>Word asks the add-ins first, with the caret's position, then shows the "Text" menu.</summary>
