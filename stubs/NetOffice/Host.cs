@@ -489,8 +489,10 @@ namespace NetOffice.StandIn
         /// <summary>As in Word, a right-click outside the selection puts the caret where it falls.</summary>
         private void MoveCaret(MouseEventArgs e)
         {
+            if (e.Button != MouseButtons.Right)
+                return;
             int clicked = view.GetCharIndexFromPosition(e.Location);
-            if (e.Button == MouseButtons.Right && (clicked < view.SelectionStart || clicked >= view.SelectionStart + view.SelectionLength))
+            if (clicked < view.SelectionStart || clicked >= view.SelectionStart + view.SelectionLength)
                 view.Select(clicked, 0);
         }
 
