@@ -91,6 +91,17 @@ namespace Tests
         }
 
         [Fact]
+        public void PowerPointConvertsATableInAPlaceholder()
+        {
+            var (host, addin) = Connect("powerpoint", "Монгол\n");
+            host.PowerPoint.ActivePresentation.Slides[1].Shapes.AddTable(true).AddRow("ном");
+            using (new Dialogs(Options(false, false)))
+                addin.btnKimo_Click(control);
+            Assert.False(ConverterAPI.ContainsCyrillic(host.DocumentText));
+            Assert.Contains("| ᠨᠣᠮ |", host.DocumentText);
+        }
+
+        [Fact]
         public void PowerPointConvertsOnlyTheSelectedText()
         {
             var (host, addin) = Connect("powerpoint", "Сайн\nМонгол\n");

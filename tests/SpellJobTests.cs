@@ -116,6 +116,25 @@ namespace Tests
             Assert.Equal(unicode, File.ReadAllText(host.FileName).TrimEnd().Replace(Environment.NewLine, "\n"));
         }
 
+        [Theory]
+        [InlineData("excel", "Ìîíãîë\n---\nÍîì", "Монгол\n---\nНом")]
+        [InlineData("powerpoint", "Ñàéí\n---\nÌîíãîë", "Сайн\n| Ном |\n---\nМонгол")]
+        public void ToUtf8PassesOverAChartSheetAndReachesATableInAPlaceholder(string application, string legacy, string unicode)
+        {
+            var (host, addin) = Spell.Connect(application, legacy);
+            if (application == "excel")
+                host.Excel.ActiveWorkbook.Sheets.Insert(0, new NetOffice.ExcelApi.Chart());
+            else
+                host.PowerPoint.ActivePresentation.Slides[1].Shapes.AddTable(true).AddRow("Íîì");
+            using (var dialogs = new Dialogs())
+            {
+                addin.btnToUtf8_Click(control);
+                Assert.Equal(Resources.FileConverted, dialogs.Messages.Last());
+            }
+            host.Close();
+            Assert.Equal(unicode, File.ReadAllText(host.FileName).TrimEnd().Replace(Environment.NewLine, "\n"));
+        }
+
         [Fact]
         public void AboutStartsTheAgentAndAMissingMainModuleIsReported()
         {

@@ -107,12 +107,12 @@ namespace com.dalvarel.kimo
 					if (shape.Type == NetOffice.OfficeApi.Enums.MsoShapeType.msoTextBox || shape.Type == NetOffice.OfficeApi.Enums.MsoShapeType.msoPlaceholder ||
 						shape.Type == NetOffice.OfficeApi.Enums.MsoShapeType.msoAutoShape)
 					{
-						if (shape.TextFrame.HasText == NetOffice.OfficeApi.Enums.MsoTriState.msoTrue)
+						if (shape.HasTextFrame == NetOffice.OfficeApi.Enums.MsoTriState.msoTrue && shape.TextFrame.HasText == NetOffice.OfficeApi.Enums.MsoTriState.msoTrue)
 						{
 							textRanges.Add(shape.TextFrame.TextRange);
 						}
 					}
-					if (shape.Type == NetOffice.OfficeApi.Enums.MsoShapeType.msoTable)
+					if (shape.HasTable == NetOffice.OfficeApi.Enums.MsoTriState.msoTrue)
 					{
 						foreach (var row in (Collection)shape.Table.Rows)
 						{

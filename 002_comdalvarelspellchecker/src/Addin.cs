@@ -324,6 +324,11 @@ namespace com.dalvarel.spellchecker
         {
             if (taskPane != null)
             {
+                ITaskPane content = taskPane.ContentControl as ITaskPane;
+                if (TaskPaneInstances.Remove(content))
+                {
+                    content.OnDisconnection();
+                }
                 taskPane.Delete();
                 taskPane.Dispose();
             }

@@ -1,5 +1,5 @@
 /*
- * Converts the text of every sheet in the active workbook through CharsetConverter.win2utf8 once
+ * Converts the text of every worksheet in the active workbook through CharsetConverter.win2utf8 once
  * the user confirms, and can also open the spreadsheet's spelling check. convertToUtf8 walks each
  * sheet's used range cell by cell. It then rewrites the text of autoshapes and text boxes, and
  * finally shows either a success or an error message. checkDoc sends the F7 key to the application
@@ -32,6 +32,11 @@ namespace com.dalvarel.spellchecker
                     foreach (var item in app.ActiveWorkbook.Sheets)
                     {
                         sheet = item as Worksheet;
+                        // A chart sheet has no cells or text shapes of its own.
+                        if (sheet == null)
+                        {
+                            continue;
+                        }
                         string name = sheet.Name;
                         int row = sheet.UsedRange.Row;
                         int column = sheet.UsedRange.Column;

@@ -23,6 +23,7 @@ namespace com.dalvarel.spellchecker
         private readonly Dictionary<int, string> grammars;
         private readonly Dictionary<int, string> majorGrammars;
         private readonly Dictionary<int, string> wordForms;
+        private readonly Font boldFont = new Font("Microsoft Sans Serif", 9.0F, FontStyle.Bold);
         private Morphology()
         {
             this.classes = new Dictionary<int, string>();
@@ -396,14 +397,14 @@ namespace com.dalvarel.spellchecker
             int i = view.Rows.Count;
             view.Rows.Add(new object[] { groupName });
             view.Rows[i].DefaultCellStyle.ForeColor = Color.Green;
-            view.Rows[i].DefaultCellStyle.Font = new Font("Microsoft Sans Serif", 9.0F, FontStyle.Bold);
+            view.Rows[i].DefaultCellStyle.Font = boldFont;
         }
 
         public void addHeaderToView(string header, DataGridView view)
         {
             int i = view.Rows.Count;
             view.Rows.Add(new object[] { header });
-            view.Rows[i].DefaultCellStyle.Font = new Font("Microsoft Sans Serif", 9.0F, FontStyle.Bold);
+            view.Rows[i].DefaultCellStyle.Font = boldFont;
         }
 
         public void addRowToView(string row, DataGridView view)

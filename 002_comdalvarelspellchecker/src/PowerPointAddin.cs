@@ -24,14 +24,14 @@ namespace com.dalvarel.spellchecker
                                 shape.Type == MsoShapeType.msoPlaceholder)
                             {
                                 
-                                if (shape.TextFrame.HasText == NetOffice.OfficeApi.Enums.MsoTriState.msoTrue)
+                                if (shape.HasTextFrame == NetOffice.OfficeApi.Enums.MsoTriState.msoTrue && shape.TextFrame.HasText == NetOffice.OfficeApi.Enums.MsoTriState.msoTrue)
                                 {
                                     string txt = CharsetConverter.win2utf8(shape.TextFrame.TextRange.Text);
                                     shape.TextFrame.TextRange.Text = txt;
                                 }
                             }
 
-                            if (shape.Type == MsoShapeType.msoTable)
+                            if (shape.HasTable == NetOffice.OfficeApi.Enums.MsoTriState.msoTrue)
                             {
                                 foreach (NetOffice.PowerPointApi.Row row in shape.Table.Rows)
                                 {
@@ -43,7 +43,7 @@ namespace com.dalvarel.spellchecker
                                 }
                             }
 
-                            if(shape.Type == MsoShapeType.msoChart)
+                            if(shape.HasChart == NetOffice.OfficeApi.Enums.MsoTriState.msoTrue)
                             {
                                 NetOffice.PowerPointApi.ChartData chartData = shape.Chart.ChartData;
                                 chartData.Activate();
@@ -69,6 +69,7 @@ namespace com.dalvarel.spellchecker
                                         }
                                     }
                                 }
+                                ((NetOffice.ExcelApi.Workbook)chartData.Workbook).Close();
                             }
                         }
 
@@ -76,7 +77,7 @@ namespace com.dalvarel.spellchecker
                         {
                             if (shape.Type == MsoShapeType.msoPlaceholder)
                             {
-                                if (shape.TextFrame.HasText == NetOffice.OfficeApi.Enums.MsoTriState.msoTrue)
+                                if (shape.HasTextFrame == NetOffice.OfficeApi.Enums.MsoTriState.msoTrue && shape.TextFrame.HasText == NetOffice.OfficeApi.Enums.MsoTriState.msoTrue)
                                 {
                                     string txt = CharsetConverter.win2utf8(shape.TextFrame.TextRange.Text);
                                     shape.TextFrame.TextRange.Text = txt;

@@ -22,6 +22,8 @@ namespace com.dalvarel.spellchecker
         private readonly Dictionary<int, string> rgn_mn;
         private readonly Dictionary<int, string> usg_en;
         private readonly Dictionary<int, string> usg_mn;
+        private readonly Font groupFont = new Font("Microsoft Sans Serif", 9, FontStyle.Bold);
+        private readonly Font headerFont = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Bold);
 
         private Translation()
         {
@@ -586,14 +588,14 @@ namespace com.dalvarel.spellchecker
             int index = view.Rows.Count;
             view.Rows.Add(groupName);
             view.Rows[index].DefaultCellStyle.ForeColor = Color.Green;
-            view.Rows[index].DefaultCellStyle.Font = new Font("Microsoft Sans Serif", 9, FontStyle.Bold);
+            view.Rows[index].DefaultCellStyle.Font = groupFont;
         }
 
         public void addHeaderToView(string header, DataGridView view)
         {
             int index = view.Rows.Count;
             view.Rows.Add(header);
-            view.Rows[index].DefaultCellStyle.Font = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Bold);
+            view.Rows[index].DefaultCellStyle.Font = headerFont;
         }
 
         public void addRowToView(string row, DataGridView view)

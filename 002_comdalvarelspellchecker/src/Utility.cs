@@ -402,9 +402,14 @@ namespace com.dalvarel.spellchecker
                         if (!foundKey)
                         {
                             byte[] bQ = Encoding.Unicode.GetBytes("1");
-                            registerPath.SetValue("2", "CUSTOM_MN.DIC");
-                            registerPath.SetValue("2_culturetag", "mn-MN");
-                            registerPath.SetValue("2_state", bQ, RegistryValueKind.Binary);
+                            int slot = 2;
+                            while (registerPath.GetValue(slot.ToString()) != null)
+                            {
+                                slot++;
+                            }
+                            registerPath.SetValue(slot.ToString(), "CUSTOM_MN.DIC");
+                            registerPath.SetValue(slot + "_culturetag", "mn-MN");
+                            registerPath.SetValue(slot + "_state", bQ, RegistryValueKind.Binary);
                         }
                     }
                 }

@@ -72,6 +72,7 @@ namespace com.dalvarel.spellchecker
         {
             if (isWord)
             {
+                _application.WindowBeforeRightClickEvent -= appWindowBeforeRightClick;
                 removeItemsFromContextMenu();
             }
         }

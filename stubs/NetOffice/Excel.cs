@@ -1,4 +1,5 @@
-// Stand-in for NetOffice's ExcelApi over an in-memory workbook: worksheets of cells and text shapes.
+// Stand-in for NetOffice's ExcelApi over an in-memory workbook: worksheets of cells and text shapes,
+// and chart sheets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,9 +52,20 @@ namespace NetOffice.ExcelApi
         }
 
         public Sheets Sheets { get; private set; }
+
+        /// <summary>Closes the workbook's window; its sheets stay readable here.</summary>
+        public void Close()
+        {
+        }
     }
 
-    public class Sheets : Collection<Worksheet>
+    /// <summary>Worksheets and chart sheets, in their order in the workbook.</summary>
+    public class Sheets : Collection<object>
+    {
+    }
+
+    /// <summary>A chart sheet: a sheet of its own that holds a chart and no cells.</summary>
+    public class Chart : COMObject
     {
     }
 

@@ -217,7 +217,7 @@ namespace NetOffice.StandIn
         public static string WriteWorkbook(ExcelApi.Workbook workbook)
         {
             var sheets = new List<string>();
-            foreach (var sheet in workbook.Sheets)
+            foreach (var sheet in workbook.Sheets.OfType<ExcelApi.Worksheet>())
             {
                 var used = sheet.UsedRange;
                 var lines = new List<string>();
@@ -273,7 +273,7 @@ namespace NetOffice.StandIn
                 {
                     if (shape.Chart != null)
                     {
-                        var data = ((ExcelApi.Workbook)shape.Chart.ChartData.Workbook).Sheets[1];
+                        var data = (ExcelApi.Worksheet)((ExcelApi.Workbook)shape.Chart.ChartData.Workbook).Sheets[1];
                         lines.Add("chart: " + string.Join(" | ", Enumerable.Range(1, data.UsedRange.Columns.Count).Select(c => data.Cells[1, c].Value2)));
                     }
                     else if (shape.Table == null)

@@ -215,13 +215,12 @@ namespace NetOffice.OfficeApi
             }
         }
 
-        /// <summary>Closes the pane: its content is disconnected and the host drops it.</summary>
+        /// <summary>Closes the pane and the host drops it; Office tells its content nothing.</summary>
         public void Delete()
         {
             if (Deleted)
                 return;
             Deleted = true;
-            (ContentControl as ITaskPane)?.OnDisconnection();
             Changed?.Invoke(this);
         }
 

@@ -130,9 +130,10 @@ namespace NetOffice.PowerPointApi
             return shape;
         }
 
-        public Table AddTable()
+        /// <summary>A table; one inserted through a content placeholder reports the placeholder's type.</summary>
+        public Table AddTable(bool inPlaceholder = false)
         {
-            var shape = new Shape(MsoShapeType.msoTable, null) { Table = new Table() };
+            var shape = new Shape(inPlaceholder ? MsoShapeType.msoPlaceholder : MsoShapeType.msoTable, null) { Table = new Table() };
             Add(shape);
             return shape.Table;
         }
@@ -154,6 +155,21 @@ namespace NetOffice.PowerPointApi
         public Table Table { get; internal set; }
 
         public Chart Chart { get; internal set; }
+
+        public MsoTriState HasTextFrame
+        {
+            get { return TextFrame != null ? MsoTriState.msoTrue : MsoTriState.msoFalse; }
+        }
+
+        public MsoTriState HasTable
+        {
+            get { return Table != null ? MsoTriState.msoTrue : MsoTriState.msoFalse; }
+        }
+
+        public MsoTriState HasChart
+        {
+            get { return Chart != null ? MsoTriState.msoTrue : MsoTriState.msoFalse; }
+        }
     }
 
     public class Chart : COMObject
