@@ -91,9 +91,9 @@ namespace Tests
         }
 
         [Fact]
-        public void PowerPointConvertsATableInAPlaceholder()
+        public void PowerPointConvertsTheSameTextOnEachSlideAndATableInAPlaceholder()
         {
-            var (host, addin) = Connect("powerpoint", "Монгол\n");
+            var (host, addin) = Connect("powerpoint", "Монгол\n---\nМонгол\n");
             host.PowerPoint.ActivePresentation.Slides[1].Shapes.AddTable(true).AddRow("ном");
             using (new Dialogs(Options(false, false)))
                 addin.btnKimo_Click(control);
@@ -154,6 +154,28 @@ namespace Tests
             }
             System.Threading.Thread.Sleep(1500); // the worker ends its request before the run does
             Assert.Equal("Монгол хэл\rсайн үг\r", host.Word.ActiveDocument.Content.Text);
+        }
+
+        [Fact]
+        public void TheProgressDialogIsUpdatedOnItsOwnThread()
+        {
+            var (_, addin) = Connect("powerpoint", "Монгол\nхэл\n");
+            KimoService.Use(KimoService.Fake(200, "\"ᠮ\"", 300));
+            bool crossThread = false;
+            Func<Form, bool> watch = f =>
+            {
+                var progress = f as ConvertProgress;
+                if (progress == null)
+                    return false;
+                progress.label1.TextChanged += (s, e) => crossThread |= progress.InvokeRequired;
+                return true;
+            };
+            using (var dialogs = new Dialogs(Options(false, false), watch))
+            {
+                addin.btnKimo_Click(control);
+                Assert.Contains(Properties.FileConverted, dialogs.Messages);
+            }
+            Assert.False(crossThread);
         }
 
         [Theory]

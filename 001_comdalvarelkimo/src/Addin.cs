@@ -274,6 +274,9 @@ namespace com.dalvarel.kimo
         {
             if (taskPane != null)
             {
+                var content = taskPane.ContentControl as NetOffice.OfficeApi.Tools.ITaskPane;
+                if (TaskPaneInstances.Remove(content))
+                    content.OnDisconnection();
                 taskPane.Delete();
                 taskPane.Dispose();
             }
@@ -561,7 +564,7 @@ namespace com.dalvarel.kimo
                     key.SetValue("CodeBase", assembly.CodeBase);
                 }
 
-                Registry.ClassesRoot.CreateSubKey("CLSID\\{" + type.GUID.ToString().ToUpper() + "}\\Programmable");
+                Registry.ClassesRoot.CreateSubKey("CLSID\\{" + type.GUID.ToString().ToUpper() + "}\\Programmable").Close();
 
                 using (var key = Registry.ClassesRoot.CreateSubKey("Interface\\{000C0601-0000-0000-C000-000000000046}"))
                 {
@@ -574,7 +577,7 @@ namespace com.dalvarel.kimo
                 {
                     string addInKey = @"Software\Microsoft\Office\" + item + @"\AddIns\";
 
-                    Registry.LocalMachine.CreateSubKey(addInKey + _prodId);
+                    Registry.LocalMachine.CreateSubKey(addInKey + _prodId).Close();
                     var key = Registry.LocalMachine.OpenSubKey(addInKey + _prodId, true);
                     key.SetValue("LoadBehavior", Convert.ToInt32(3));
                     key.SetValue("FriendlyName", _addinFriendlyName);
@@ -586,7 +589,7 @@ namespace com.dalvarel.kimo
                 {
                     string addInKey = @"Software\Microsoft\Office\" + item + @"\AddIns\";
                     var sid = GetLastLoggedInUserSID();
-                    Registry.Users.CreateSubKey(sid + "\\" + addInKey + _prodId);
+                    Registry.Users.CreateSubKey(sid + "\\" + addInKey + _prodId).Close();
                     var key = Registry.Users.OpenSubKey(sid + "\\" + addInKey + _prodId, true);
                     key.SetValue("LoadBehavior", Convert.ToInt32(3));
                     key.SetValue("FriendlyName", _addinFriendlyName);
@@ -614,6 +617,13 @@ namespace com.dalvarel.kimo
                 {
                     string addInKey = @"Software\Microsoft\Office\" + item + @"\AddIns\";
                     Registry.LocalMachine.DeleteSubKey(addInKey + _prodId, false);
+                }
+
+                foreach (string item in officAppKeys)
+                {
+                    string addInKey = @"Software\Microsoft\Office\" + item + @"\AddIns\";
+                    var sid = GetLastLoggedInUserSID();
+                    Registry.Users.DeleteSubKey(sid + "\\" + addInKey + _prodId, false);
                 }
             }
             catch (Exception throwedException)

@@ -20,11 +20,11 @@ namespace com.dalvarel.kimo
 
 				bool useVariabledWords = form.checkBox1.Checked;
 				bool userNumberWords = form.checkBox2.Checked;
+				form.Dispose();
 				if (result != DialogResult.Yes)
 				{
 					return;
 				}
-				form.Dispose();
 
 				Selection selection = app.ActiveWindow.Selection;
 				var textRanges = new List<TextRange>();
@@ -160,8 +160,15 @@ namespace com.dalvarel.kimo
 					{
 						ct.ThrowIfCancellationRequested();
 					}
-					progressForm.progressBar1.Value = i + 1;
-					progressForm.label1.Text = (((i + 1) * 100) / texts.Count).ToString() + "%";
+					// The dialog's controls belong to the UI thread; before it has a handle there is nothing to show.
+					if (progressForm.IsHandleCreated)
+					{
+						progressForm.BeginInvoke((Action<int>)(done =>
+						{
+							progressForm.progressBar1.Value = done;
+							progressForm.label1.Text = ((done * 100) / texts.Count).ToString() + "%";
+						}), i + 1);
+					}
 				}
 			}
 			catch (OperationCanceledException)
@@ -186,7 +193,7 @@ namespace com.dalvarel.kimo
 
 
         /// <summary>
-        /// Removes duplicate TextRange objects by comparing COM references and text position.
+        /// Removes duplicate TextRange objects by comparing COM references and text position in their frame.
         /// </summary>
         private static List<TextRange> DeduplicateRanges(List<TextRange> ranges)
         {
@@ -203,8 +210,8 @@ namespace com.dalvarel.kimo
                         break;
                     }
 
-                    // Compare by start position and text content
-                    if (range.Start == existing.Start && range.Text == existing.Text)
+                    // Compare by text frame, start position and text content
+                    if ((COMObject)range.Parent == (COMObject)existing.Parent && range.Start == existing.Start && range.Text == existing.Text)
                     {
                         isDuplicate = true;
                         break;
@@ -325,8 +332,15 @@ namespace com.dalvarel.kimo
 					{
 						ct.ThrowIfCancellationRequested();
 					}
-					progressForm.progressBar1.Value = i + 1;
-					progressForm.label1.Text = (((i + 1) * 100) / texts.Count).ToString() + "%";
+					// The dialog's controls belong to the UI thread; before it has a handle there is nothing to show.
+					if (progressForm.IsHandleCreated)
+					{
+						progressForm.BeginInvoke((Action<int>)(done =>
+						{
+							progressForm.progressBar1.Value = done;
+							progressForm.label1.Text = ((done * 100) / texts.Count).ToString() + "%";
+						}), i + 1);
+					}
 				}
 			}
 			catch (OperationCanceledException)

@@ -100,10 +100,10 @@ namespace com.dalvarel.kimo
             isSearching = true;
 
             // Keeps only the first run of Mongolian-script (U+1800–U+18AF), whitespace, Cyrillic
-            // (including Өө, Үү, Ёё) and hyphen characters. For example, "abc сайн!" first matches
-            // " сайн", which Trim turns into "сайн". Input with only Latin letters matches nothing
-            // and gets the prompt below.
-            word = Regex.Match(word, "[\\u1800-\\u18AF\\sА-Яа-яӨөҮүЁё\\-]+").Value;
+            // (including Өө, Үү, Ёё) and hyphen characters that starts with one of them other than
+            // whitespace. For example, "abc def сайн!" matches "сайн". Input with only Latin letters
+            // matches nothing and gets the prompt below.
+            word = Regex.Match(word, "[\\u1800-\\u18AFА-Яа-яӨөҮүЁё\\-][\\u1800-\\u18AF\\sА-Яа-яӨөҮүЁё\\-]*").Value;
             word = word.Trim();
 
             if (word == "") {
@@ -113,6 +113,9 @@ namespace com.dalvarel.kimo
             }
 
             searchBox.Text = word;
+            for (int i = flowLayoutPanel1.Controls.Count - 1; i >= 0; i--) {
+                flowLayoutPanel1.Controls[i].Dispose();
+            }
             flowLayoutPanel1.Controls.Clear();
             flowLayoutPanel1.Controls.Add(new Label
             {
@@ -132,6 +135,9 @@ namespace com.dalvarel.kimo
 
             // Any non-null error takes priority: whatever definitions came back are not shown.
             if (error != null) {
+                for (int i = flowLayoutPanel1.Controls.Count - 1; i >= 0; i--) {
+                    flowLayoutPanel1.Controls[i].Dispose();
+                }
                 flowLayoutPanel1.Controls.Clear();
                 flowLayoutPanel1.Controls.Add(new Label
                 {
@@ -145,6 +151,9 @@ namespace com.dalvarel.kimo
                 return;
             }
 
+            for (int i = flowLayoutPanel1.Controls.Count - 1; i >= 0; i--) {
+                flowLayoutPanel1.Controls[i].Dispose();
+            }
             flowLayoutPanel1.Controls.Clear();
             for (int i = 0; i < definitions.Count; i++) {
                 var curDef = definitions[i];

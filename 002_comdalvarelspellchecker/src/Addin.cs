@@ -725,7 +725,7 @@ namespace com.dalvarel.spellchecker
                 RegistryKey key = Registry.ClassesRoot.CreateSubKey(@"CLSID\{" + type.GUID.ToString().ToUpper() + @"}\InprocServer32\1.0.0.0");
                 key.SetValue(@"CodeBase", asm.CodeBase);
                 key.Close();
-                Registry.ClassesRoot.CreateSubKey(@"CLSID\{" + type.GUID.ToString().ToUpper() + @"}\Programmable");
+                Registry.ClassesRoot.CreateSubKey(@"CLSID\{" + type.GUID.ToString().ToUpper() + @"}\Programmable").Close();
                 key = Registry.ClassesRoot.CreateSubKey(@"Interface\{000C0601-0000-0000-C000-000000000046}");
                 string val = key.GetValue("") as string;
                 if (val == null)
@@ -737,7 +737,7 @@ namespace com.dalvarel.spellchecker
                 foreach (string app in appkey)
                 {
                     string addinkey = @"Software\Microsoft\Office\" + app + @"\AddIns\";
-                    Registry.LocalMachine.CreateSubKey(addinkey + _prodId);
+                    Registry.LocalMachine.CreateSubKey(addinkey + _prodId).Close();
                     RegistryKey loaderKey = Registry.LocalMachine.OpenSubKey(addinkey + _prodId, true);
                     loaderKey.SetValue(@"LoadBehavior", Convert.ToInt32(3));
                     loaderKey.SetValue(@"FriendlyName", _addinFriendlyName);
@@ -755,7 +755,7 @@ namespace com.dalvarel.spellchecker
                     foreach (string app in appkey)
                     {
                         string addinkey = @"Software\Microsoft\Office\" + app + @"\AddIns\";
-                        Registry.Users.CreateSubKey(lastLoggedInUserSID + "\\" + addinkey + _prodId);
+                        Registry.Users.CreateSubKey(lastLoggedInUserSID + "\\" + addinkey + _prodId).Close();
                         RegistryKey loaderKey = Registry.Users.OpenSubKey(lastLoggedInUserSID + "\\" + addinkey + _prodId, true);
                         loaderKey.SetValue(@"LoadBehavior", Convert.ToInt32(3));
                         loaderKey.SetValue(@"FriendlyName", _addinFriendlyName);

@@ -203,7 +203,7 @@ namespace NetOffice.PowerPointApi
     {
         internal TextFrame(string text)
         {
-            TextRange = new TextRange(text);
+            TextRange = new TextRange(text) { Parent = this };
         }
 
         public MsoTriState HasText
@@ -223,6 +223,9 @@ namespace NetOffice.PowerPointApi
         }
 
         public string Text { get; set; }
+
+        /// <summary>The text frame that holds the range.</summary>
+        public object Parent { get; internal set; }
 
         /// <summary>Position of the range's first character in its text frame, from 1.</summary>
         public int Start
