@@ -619,10 +619,10 @@ namespace com.dalvarel.kimo
                     Registry.LocalMachine.DeleteSubKey(addInKey + _prodId, false);
                 }
 
+                var sid = GetLastLoggedInUserSID();
                 foreach (string item in officAppKeys)
                 {
                     string addInKey = @"Software\Microsoft\Office\" + item + @"\AddIns\";
-                    var sid = GetLastLoggedInUserSID();
                     Registry.Users.DeleteSubKey(sid + "\\" + addInKey + _prodId, false);
                 }
             }

@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace com.dalvarel.kimo
 {
     /// <summary>
-    /// Progress of a conversion; its cancel button closes it with Abort. The worker closes it with
-    /// Close(), from its own thread and possibly before the dialog has shown.
+    /// Progress of a conversion; its cancel button closes it with Abort. The worker reports with
+    /// Report() and closes it with Close(), from its own thread and possibly before the dialog has shown.
     /// </summary>
     public class ConvertProgress : Form
     {
@@ -34,6 +34,18 @@ namespace com.dalvarel.kimo
             closeRequested = true;
             if (IsHandleCreated)
                 BeginInvoke((Action)base.Close);
+        }
+
+        /// <summary>Shows that done of total texts are converted, on the dialog's thread; before the
+        /// dialog has a handle there is nothing to show.</summary>
+        public void Report(int done, int total)
+        {
+            if (IsHandleCreated)
+                BeginInvoke((Action)(() =>
+                {
+                    progressBar1.Value = done;
+                    label1.Text = ((done * 100) / total).ToString() + "%";
+                }));
         }
 
         protected override void OnShown(EventArgs e)

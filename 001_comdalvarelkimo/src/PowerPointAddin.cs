@@ -160,15 +160,7 @@ namespace com.dalvarel.kimo
 					{
 						ct.ThrowIfCancellationRequested();
 					}
-					// The dialog's controls belong to the UI thread; before it has a handle there is nothing to show.
-					if (progressForm.IsHandleCreated)
-					{
-						progressForm.BeginInvoke((Action<int>)(done =>
-						{
-							progressForm.progressBar1.Value = done;
-							progressForm.label1.Text = ((done * 100) / texts.Count).ToString() + "%";
-						}), i + 1);
-					}
+					progressForm.Report(i + 1, texts.Count);
 				}
 			}
 			catch (OperationCanceledException)
@@ -332,15 +324,7 @@ namespace com.dalvarel.kimo
 					{
 						ct.ThrowIfCancellationRequested();
 					}
-					// The dialog's controls belong to the UI thread; before it has a handle there is nothing to show.
-					if (progressForm.IsHandleCreated)
-					{
-						progressForm.BeginInvoke((Action<int>)(done =>
-						{
-							progressForm.progressBar1.Value = done;
-							progressForm.label1.Text = ((done * 100) / texts.Count).ToString() + "%";
-						}), i + 1);
-					}
+					progressForm.Report(i + 1, texts.Count);
 				}
 			}
 			catch (OperationCanceledException)

@@ -113,10 +113,7 @@ namespace com.dalvarel.kimo
             }
 
             searchBox.Text = word;
-            for (int i = flowLayoutPanel1.Controls.Count - 1; i >= 0; i--) {
-                flowLayoutPanel1.Controls[i].Dispose();
-            }
-            flowLayoutPanel1.Controls.Clear();
+            ClearResults();
             flowLayoutPanel1.Controls.Add(new Label
             {
                 Font = new Font("Microsoft Sans Serif", 10, FontStyle.Regular),
@@ -135,10 +132,7 @@ namespace com.dalvarel.kimo
 
             // Any non-null error takes priority: whatever definitions came back are not shown.
             if (error != null) {
-                for (int i = flowLayoutPanel1.Controls.Count - 1; i >= 0; i--) {
-                    flowLayoutPanel1.Controls[i].Dispose();
-                }
-                flowLayoutPanel1.Controls.Clear();
+                ClearResults();
                 flowLayoutPanel1.Controls.Add(new Label
                 {
                     Font = new Font("Microsoft Sans Serif", 10, FontStyle.Regular),
@@ -151,10 +145,7 @@ namespace com.dalvarel.kimo
                 return;
             }
 
-            for (int i = flowLayoutPanel1.Controls.Count - 1; i >= 0; i--) {
-                flowLayoutPanel1.Controls[i].Dispose();
-            }
-            flowLayoutPanel1.Controls.Clear();
+            ClearResults();
             for (int i = 0; i < definitions.Count; i++) {
                 var curDef = definitions[i];
                 AddExplanationPanel(i, curDef);
@@ -174,6 +165,15 @@ namespace com.dalvarel.kimo
             }
 
             this.isSearching = false;
+        }
+
+        /// <summary>Empties the results panel and disposes what it held.</summary>
+        private void ClearResults()
+        {
+            for (int i = flowLayoutPanel1.Controls.Count - 1; i >= 0; i--) {
+                flowLayoutPanel1.Controls[i].Dispose();
+            }
+            flowLayoutPanel1.Controls.Clear();
         }
 
         private void button1_Click(object sender, EventArgs e)
