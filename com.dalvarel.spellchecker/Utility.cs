@@ -240,7 +240,7 @@ namespace com.dalvarel.spellchecker
 
         internal static bool is64BitOS()
         {
-            return EnvironmentHelper.Is64BitOperatingSystem();
+            return Environment.Is64BitOperatingSystem;
         }
 
         internal static string getMainPathFromRegister()
