@@ -147,19 +147,19 @@ namespace com.dalvarel.kimo
 
                 foreach (var menuType in menuList)
                 {
-                    var CommandBar = wordApplication.CommandBars[menuType];
+                    var commandBar = wordApplication.CommandBars[menuType];
 
                     int beginGroup = 1;
-                    var translateButton = (CommandBarButton)CommandBar.FindControl(MsoControlType.msoControlButton,
+                    var translateButton = (CommandBarButton)commandBar.FindControl(MsoControlType.msoControlButton,
                         Type.Missing, "translate", true, true);
                     var morphButton =
-                        (CommandBarButton)CommandBar.FindControl(MsoControlType.msoControlButton, Type.Missing,
+                        (CommandBarButton)commandBar.FindControl(MsoControlType.msoControlButton, Type.Missing,
                             "morph", true, true);
 
                     if (translateButton != null && morphButton != null)
                         beginGroup = 3;
 
-                    var button = (CommandBarButton)CommandBar.Controls.Add(MsoControlType.msoControlButton,
+                    var button = (CommandBarButton)commandBar.Controls.Add(MsoControlType.msoControlButton,
                         Type.Missing, Type.Missing, Before: beginGroup, Temporary: true);
                     button.Tag = "kimo_explain";
                     button.Caption = "Монгол бичгийн тайлбар";
@@ -185,19 +185,19 @@ namespace com.dalvarel.kimo
 
                 foreach (var menuType in menuList)
                 {
-                    var CommandBar = wordApplication.CommandBars[menuType];
+                    var commandBar = wordApplication.CommandBars[menuType];
 
 
                     CommandBarControl explainButton;
                     do
                     {
-                        explainButton = CommandBar.FindControl(MsoControlType.msoControlButton, Type.Missing,
+                        explainButton = commandBar.FindControl(MsoControlType.msoControlButton, Type.Missing,
                             "kimo_explain", true, true);
                         if (explainButton != null)
                             explainButton.Delete(true);
                     } while (explainButton != null);
 
-                    CommandBar.Reset();
+                    commandBar.Reset();
                 }
 
                 contextMenuAdded = false;
@@ -256,9 +256,7 @@ namespace com.dalvarel.kimo
                     if (taskPaneContent != null)
                     {
                         TaskPaneInstances.Add(taskPaneContent);
-                        var connectionParams = new List<object>();
-                        connectionParams.Add(this);
-                        taskPaneContent.OnConnection(parentObject, null, connectionParams.ToArray());
+                        taskPaneContent.OnConnection(parentObject, null, new object[] { this });
                         if (isWord)
                             wordApplication.NormalTemplate.Saved = true;
                     }
@@ -284,10 +282,10 @@ namespace com.dalvarel.kimo
 
         private void AdjustTaskPaneWidth()
         {
-            int Width = 280;
+            int width = 280;
             // Get the Windows display scaling factor
             float scalingFactor = GetWindowsScalingFactor();
-            taskPane.Width = (int)(Width * scalingFactor);
+            taskPane.Width = (int)(width * scalingFactor);
         }
 
         private float GetWindowsScalingFactor()
@@ -380,13 +378,11 @@ namespace com.dalvarel.kimo
         {
             if (isWord)
             {
-                var addIn = new WordAddin();
-                addIn.ConvertToMongolianScript(wordApplication);
+                new WordAddin().ConvertToMongolianScript(wordApplication);
             }
             else if (isPowerPoint)
             {
-                var addIn = new PowerPointAddin();
-                addIn.ConvertToMongolianScript(powerPointApplication);
+                new PowerPointAddin().ConvertToMongolianScript(powerPointApplication);
             }
         }
 
@@ -394,26 +390,24 @@ namespace com.dalvarel.kimo
         {
             if (isWord)
             {
-                var addIn = new WordAddin();
-                addIn.ConvertBaitiToTungaamal(wordApplication);
+                new WordAddin().ConvertBaitiToTungaamal(wordApplication);
             }
             else if (isPowerPoint)
             {
-                var addIn = new PowerPointAddin();
-                addIn.ConvertBaitiToTungaamal(powerPointApplication);
+                new PowerPointAddin().ConvertBaitiToTungaamal(powerPointApplication);
             }
         }
 
         public void btnExtend_Click(IRibbonControl control)
         {
-            var extenstionRequestDate = Utility.getExtensionRequestInfo();
-            if (extenstionRequestDate.Equals(""))
+            var extensionRequestDate = Utility.getExtensionRequestInfo();
+            if (extensionRequestDate.Equals(""))
             {
                 ValmerelActivate.getInstance().informDateExpiration(true);
             }
             else
             {
-                var extendForm = new ExtentionRequestForm(false, extenstionRequestDate);
+                var extendForm = new ExtentionRequestForm(false, extensionRequestDate);
                 extendForm.ShowDialog();
             }
         }
@@ -458,8 +452,7 @@ namespace com.dalvarel.kimo
             var key = ValmerelActivate.getInstance().getProductKey();
             if (key != "")
                 key = key.Substring(0, 10);
-            key = "Лиценз: " + key + "XXXX-XXXX-XXXX-XXXX-XXXX";
-            return key;
+            return "Лиценз: " + key + "XXXX-XXXX-XXXX-XXXX-XXXX";
         }
 
         public bool getVisible(IRibbonControl control)
@@ -554,7 +547,7 @@ namespace com.dalvarel.kimo
         {
             try
             {
-                string[] officAppKeys = { "Word", "PowerPoint" };
+                string[] officeAppKeys = { "Word", "PowerPoint" };
 
                 var assembly = Assembly.GetAssembly(typeof(Addin));
                 using (
@@ -573,25 +566,25 @@ namespace com.dalvarel.kimo
                         key.SetValue("", "Office .NET Framework Lockback Bypass Key");
                 }
 
-                foreach (string item in officAppKeys)
+                foreach (string item in officeAppKeys)
                 {
                     string addInKey = @"Software\Microsoft\Office\" + item + @"\AddIns\";
 
                     Registry.LocalMachine.CreateSubKey(addInKey + _prodId).Close();
                     var key = Registry.LocalMachine.OpenSubKey(addInKey + _prodId, true);
-                    key.SetValue("LoadBehavior", Convert.ToInt32(3));
+                    key.SetValue("LoadBehavior", (int)LoadBehavior.LoadAtStartup);
                     key.SetValue("FriendlyName", _addinFriendlyName);
                     key.SetValue("Description", _addinDescription);
                     key.Close();
                 }
 
-                foreach (string item in officAppKeys)
+                foreach (string item in officeAppKeys)
                 {
                     string addInKey = @"Software\Microsoft\Office\" + item + @"\AddIns\";
                     var sid = GetLastLoggedInUserSID();
                     Registry.Users.CreateSubKey(sid + "\\" + addInKey + _prodId).Close();
                     var key = Registry.Users.OpenSubKey(sid + "\\" + addInKey + _prodId, true);
-                    key.SetValue("LoadBehavior", Convert.ToInt32(3));
+                    key.SetValue("LoadBehavior", (int)LoadBehavior.LoadAtStartup);
                     key.SetValue("FriendlyName", _addinFriendlyName);
                     key.SetValue("Description", _addinDescription);
                     key.Close();
@@ -608,27 +601,27 @@ namespace com.dalvarel.kimo
         {
             try
             {
-                string[] officAppKeys = { "Word", "PowerPoint" };
+                string[] officeAppKeys = { "Word", "PowerPoint" };
 
                 Registry.ClassesRoot.DeleteSubKey("CLSID\\{" + type.GUID.ToString().ToUpper() + "}\\Programmable",
                     false);
 
-                foreach (string item in officAppKeys)
+                foreach (string item in officeAppKeys)
                 {
                     string addInKey = @"Software\Microsoft\Office\" + item + @"\AddIns\";
                     Registry.LocalMachine.DeleteSubKey(addInKey + _prodId, false);
                 }
 
                 var sid = GetLastLoggedInUserSID();
-                foreach (string item in officAppKeys)
+                foreach (string item in officeAppKeys)
                 {
                     string addInKey = @"Software\Microsoft\Office\" + item + @"\AddIns\";
                     Registry.Users.DeleteSubKey(sid + "\\" + addInKey + _prodId, false);
                 }
             }
-            catch (Exception throwedException)
+            catch (Exception exc)
             {
-                _ = Task.Run(() => { return ControlAPI.SendException(throwedException); });
+                _ = Task.Run(() => { return ControlAPI.SendException(exc); });
             }
         }
 

@@ -149,7 +149,7 @@ namespace com.dalvarel.kimo
                     client.DefaultRequestHeaders.Add("Kimo-Message", token);
                     client.DefaultRequestHeaders.Add("Kimo-Signature", signedHash);
                     var stringContent = new StringContent(message, Encoding.UTF8, "application/json");
-                    var response = await client.PostAsync(url, stringContent);         
+                    await client.PostAsync(url, stringContent);
                     return true;
                 }
                 catch (Exception)

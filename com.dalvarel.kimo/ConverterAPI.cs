@@ -63,12 +63,12 @@ namespace com.dalvarel.kimo
             {
                 try
                 {
-                    (string messageHash, string signatureHash) = Security.Generate();
+                    var (token, signedHash) = Security.Generate();
 
                     // A fresh message and signature pair from Security.Generate() is sent in these
                     // two headers with every request.
-                    client.DefaultRequestHeaders.Add("Kimo-Message", messageHash);
-                    client.DefaultRequestHeaders.Add("Kimo-Signature", signatureHash);
+                    client.DefaultRequestHeaders.Add("Kimo-Message", token);
+                    client.DefaultRequestHeaders.Add("Kimo-Signature", signedHash);
                     // Options travel as headers, "1" for true and "0" for false, while the body
                     // carries only the text.
                     client.DefaultRequestHeaders.Add("Use-Variable-Words", useVariableWords ? "1" : "0");
@@ -137,10 +137,10 @@ namespace com.dalvarel.kimo
             {
                 try
                 {
-                    (string messageHash, string signatureHash) = Security.Generate();
+                    var (token, signedHash) = Security.Generate();
 
-                    client.DefaultRequestHeaders.Add("Kimo-Message", messageHash);
-                    client.DefaultRequestHeaders.Add("Kimo-Signature", signatureHash);
+                    client.DefaultRequestHeaders.Add("Kimo-Message", token);
+                    client.DefaultRequestHeaders.Add("Kimo-Signature", signedHash);
                     client.DefaultRequestHeaders.Add("Use-Variable-Words", useVariableWords ? "1" : "0");
 
                     var content = new StringContent(jsonContent, Encoding.UTF8, "application/json");
@@ -200,10 +200,10 @@ namespace com.dalvarel.kimo
             {
                 try
                 {
-                    (string messageHash, string signatureHash) = Security.Generate();
+                    var (token, signedHash) = Security.Generate();
 
-                    client.DefaultRequestHeaders.Add("Kimo-Message", messageHash);
-                    client.DefaultRequestHeaders.Add("Kimo-Signature", signatureHash);
+                    client.DefaultRequestHeaders.Add("Kimo-Message", token);
+                    client.DefaultRequestHeaders.Add("Kimo-Signature", signedHash);
 
                     var content = new StringContent(jsonContent, Encoding.UTF8, "application/json");
 
@@ -260,10 +260,10 @@ namespace com.dalvarel.kimo
             {
                 try
                 {
-                    (string messageHash, string signatureHash) = Security.Generate();
+                    var (token, signedHash) = Security.Generate();
 
-                    client.DefaultRequestHeaders.Add("Kimo-Message", messageHash);
-                    client.DefaultRequestHeaders.Add("Kimo-Signature", signatureHash);
+                    client.DefaultRequestHeaders.Add("Kimo-Message", token);
+                    client.DefaultRequestHeaders.Add("Kimo-Signature", signedHash);
 
                     var content = new StringContent(jsonContent, Encoding.UTF8, "application/json");
 
@@ -324,10 +324,10 @@ namespace com.dalvarel.kimo
             {
                 try
                 {
-                    (string messageHash, string signatureHash) = Security.Generate();
+                    var (token, signedHash) = Security.Generate();
 
-                    client.DefaultRequestHeaders.Add("Kimo-Message", messageHash);
-                    client.DefaultRequestHeaders.Add("Kimo-Signature", signatureHash);
+                    client.DefaultRequestHeaders.Add("Kimo-Message", token);
+                    client.DefaultRequestHeaders.Add("Kimo-Signature", signedHash);
 
                     var content = new StringContent(jsonContent, Encoding.UTF8, "application/json");
 
@@ -356,16 +356,15 @@ namespace com.dalvarel.kimo
                         foreach (JToken result in results)
                         {
                             string convertedWord = result["converted"].Value<string>();
-                            string converted = result["sense"].Value<string>();
+                            string sense = result["sense"].Value<string>();
                             string classValue = result["class"].Value<string>();
                             // Values<string>() yields each element of the suffixes array as a
                             // string; copying it into a new List keeps the tuple independent of
                             // the parsed JSON.
                             IEnumerable<string> matchedSuffixNames = result["suffixes"].Values<string>();
 
-                            // The tuple order is the converted word, then the value from "sense"
-                            // (held in the local named converted), then class, then suffixes.
-                            explainResult.Add((convertedWord, converted, classValue, new List<string>(matchedSuffixNames)));
+                            // The tuple order is the converted word, then the sense, then class, then suffixes.
+                            explainResult.Add((convertedWord, sense, classValue, new List<string>(matchedSuffixNames)));
                         }
 
                         return (explainResult, null);

@@ -31,7 +31,7 @@ namespace com.dalvarel.kimo
             Buffer.BlockCopy(crypt.IV, 0, result, crypt.Key.Length, crypt.IV.Length);
             Buffer.BlockCopy(encryptedData, 0, result, crypt.Key.Length + crypt.IV.Length, encryptedData.Length);
 
-            return Convert.ToBase64String(result).Replace("/", "-"); ;
+            return Convert.ToBase64String(result).Replace("/", "-");
         }
 
         /// <summary>

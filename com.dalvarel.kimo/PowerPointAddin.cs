@@ -3,7 +3,6 @@ using NetOffice.PowerPointApi;
 using NetOffice.PowerPointApi.Enums;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows.Forms;
 using com.dalvarel.kimo.Properties;
 
@@ -18,8 +17,8 @@ namespace com.dalvarel.kimo
 				KimoConvertForm form = new KimoConvertForm();
 				DialogResult result = form.ShowDialog();
 
-				bool useVariabledWords = form.checkBox1.Checked;
-				bool userNumberWords = form.checkBox2.Checked;
+				bool useVariableWords = form.checkBox1.Checked;
+				bool convertNumbers = form.checkBox2.Checked;
 				form.Dispose();
 				if (result != DialogResult.Yes)
 				{
@@ -40,7 +39,7 @@ namespace com.dalvarel.kimo
 					textRanges = CollectTextRanges(presentation);
 				}
 
-				// Filter ogiginal Mongolian
+				// Keep only the texts in Cyrillic
 				textRanges.RemoveAll(range => !ConverterAPI.ContainsCyrillic(range.Text));
 
 				textRanges = DeduplicateRanges(textRanges);
@@ -61,7 +60,7 @@ namespace com.dalvarel.kimo
 
 				List<string> texts = textRanges.ConvertAll(range => range.Text.Trim('\u0007', '\r', ' ', '\n'));
 
-				var conversionTask = System.Threading.Tasks.Task.Run(() => ConvertTexts(app, texts, useVariabledWords, userNumberWords, progressForm, ct));
+				var conversionTask = System.Threading.Tasks.Task.Run(() => ConvertTexts(app, texts, useVariableWords, convertNumbers, progressForm, ct));
 
 				DialogResult dialogResult = progressForm.ShowDialog();
 				progressForm.Dispose();
@@ -100,7 +99,7 @@ namespace com.dalvarel.kimo
 			var textRanges = new List<TextRange>();
 
 			// Loop through all slides
-			foreach (var slide in presentation.Slides.Cast<Slide>())
+			foreach (Slide slide in presentation.Slides)
 			{
 				foreach (var shape in slide.Shapes)
 				{
@@ -114,9 +113,9 @@ namespace com.dalvarel.kimo
 					}
 					if (shape.HasTable == NetOffice.OfficeApi.Enums.MsoTriState.msoTrue)
 					{
-						foreach (var row in (Collection)shape.Table.Rows)
+						foreach (Row row in shape.Table.Rows)
 						{
-							foreach (Cell cell in (Collection)((Row)row).Cells)
+							foreach (Cell cell in row.Cells)
 							{
 								textRanges.Add(cell.Shape.TextFrame.TextRange);
 							}

@@ -125,9 +125,7 @@ namespace com.dalvarel.kimo
 
             // Runs the lookup on a thread-pool thread and blocks here until it returns. The
             // returned tuple carries the definitions list and an error value.
-            var ft = Task.Run(() => ConverterAPI.Explain(word)).GetAwaiter().GetResult();
-            var definitions = ft.Item1;
-            var error = ft.Item2;
+            var (definitions, error) = Task.Run(() => ConverterAPI.Explain(word)).GetAwaiter().GetResult();
 
 
             // Any non-null error takes priority: whatever definitions came back are not shown.
@@ -140,7 +138,7 @@ namespace com.dalvarel.kimo
                     Text = "Хайлт хийхэд асуудал гарлаа. Та түр хүлээгээд дахин оролдоно уу.",
                     AutoSize = true,
                     MinimumSize = new Size(230, 0)
-                }); ;
+                });
                 this.isSearching = false;
                 return;
             }
@@ -234,14 +232,14 @@ namespace com.dalvarel.kimo
             }
 
 
-            string meaning = result.Item3;
+            string breakdown = result.Item3;
             // Item3 "ном" with Item4 ["-ын"] gives "ном + -ын". An empty Item3 with one part "x"
             // still gives " + x", which is non-empty and is shown.
-            foreach (var syn in result.Item4) {
-                meaning += " + " + syn;
+            foreach (var suffix in result.Item4) {
+                breakdown += " + " + suffix;
             }
 
-            if (meaning != "") {
+            if (breakdown != "") {
                     flowLayoutPanel1.Controls.Add(new Label
                     {
                         Font = new Font("Microsoft Sans Serif", 10, FontStyle.Bold),
@@ -254,7 +252,7 @@ namespace com.dalvarel.kimo
                     flowLayoutPanel1.Controls.Add(new Label
                     {
                         Font = new Font("Microsoft Sans Serif", 10, FontStyle.Regular),
-                        Text = meaning,
+                        Text = breakdown,
                         AutoSize = true,
                         MinimumSize = new Size(230, 0),
                         Margin = new Padding(20, 0, 0, 0)

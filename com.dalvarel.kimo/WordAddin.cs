@@ -21,8 +21,8 @@ namespace com.dalvarel.kimo
                 KimoConvertForm form = new KimoConvertForm();
                 DialogResult result = form.ShowDialog();
 
-                bool useVariabledWords = form.checkBox1.Checked;
-                bool userNumberWords = form.checkBox2.Checked;
+                bool useVariableWords = form.checkBox1.Checked;
+                bool convertNumbers = form.checkBox2.Checked;
                 form.Dispose();
                 if (result != DialogResult.Yes)
                 {
@@ -30,7 +30,7 @@ namespace com.dalvarel.kimo
                 }
 
                 Convert(app, text => ConverterAPI.ContainsCyrillic(text),
-                    (texts, progressForm, ct) => new PowerPointAddin().ConvertTexts(null, texts, useVariabledWords, userNumberWords, progressForm, ct));
+                    (texts, progressForm, ct) => new PowerPointAddin().ConvertTexts(null, texts, useVariableWords, convertNumbers, progressForm, ct));
             }
             catch (Exception exc)
             {
