@@ -129,6 +129,10 @@ namespace com.dalvarel.spellchecker.PelribexToliService
 }
 namespace com.dalvarel.spellchecker.PelribexToliService
 {
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.33440")]
+    internal delegate void getWordFromPelribexDictCompletedEventHandler(object sender, getWordFromPelribexDictCompletedEventArgs e);
+
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.33440")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]

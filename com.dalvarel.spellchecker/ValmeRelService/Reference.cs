@@ -46,17 +46,3 @@ namespace com.dalvarel.spellchecker.ValmeRelService {
         }
     }
 }
-
-namespace com.dalvarel.spellchecker.PelribexToliService {
-    using System;
-    using System.Web.Services;
-    using System.Diagnostics;
-    using System.Web.Services.Protocols;
-    using System.Xml.Serialization;
-    using System.ComponentModel;
-    
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.33440")]
-    internal delegate void getWordFromPelribexDictCompletedEventHandler(object sender, getWordFromPelribexDictCompletedEventArgs e);
-}
