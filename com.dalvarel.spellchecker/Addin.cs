@@ -301,15 +301,12 @@ namespace com.dalvarel.spellchecker
                     {
                         TaskPaneInstances.Add(iTaskPane);
 
-                        List<Object> parameter = new List<Object>();
-                        parameter.Add(this);
-
                         //Each ContentControl should implement the event relevant parts in his OnConnection method to work properly
-                        iTaskPane.OnConnection(objApp, null, parameter.ToArray());
+                        iTaskPane.OnConnection(objApp, null, new object[] { this });
 
                         if (isWord)
                         {
-                            ((NetOffice.WordApi._Application) wordApplication).NormalTemplate.Saved = true;
+                            wordApplication.NormalTemplate.Saved = true;
                         }
                     }
                 }
@@ -508,13 +505,11 @@ namespace com.dalvarel.spellchecker
         {
             if (isExcel)
             {
-                ExcelAddin checkDoc = new ExcelAddin();
-                checkDoc.checkDoc(excelApplication);
+                new ExcelAddin().checkDoc(excelApplication);
             }
             else if (isOutlook)
             {
-                OutlookAddin checkDoc = new OutlookAddin();
-                checkDoc.checkDoc(outlookApplication);
+                new OutlookAddin().checkDoc(outlookApplication);
             }
         }
 
@@ -522,9 +517,8 @@ namespace com.dalvarel.spellchecker
         {
             if (isWord)
             {
-                WordAddin checkDoc = new WordAddin();
                 wordApplication.Options.SuggestSpellingCorrections = true;
-                checkDoc.checkDoc(wordApplication);
+                new WordAddin().checkDoc(wordApplication);
             }
         }
 
@@ -532,23 +526,19 @@ namespace com.dalvarel.spellchecker
         {
             if (isExcel)
             {
-                ExcelAddin convertToUtf8 = new ExcelAddin();
-                convertToUtf8.convertToUtf8(excelApplication);
+                new ExcelAddin().convertToUtf8(excelApplication);
             }
             else if (isWord)
             {
-                WordAddin convertToUtf8 = new WordAddin();
-                convertToUtf8.convertToUtf8(wordApplication);
+                new WordAddin().convertToUtf8(wordApplication);
             }
             else if (isPowerPoint)
             {
-                PowerPointAddin covertToUtf8 = new PowerPointAddin();
-                covertToUtf8.convertToUtf8(powerPointApplication);
+                new PowerPointAddin().convertToUtf8(powerPointApplication);
             }
             else if (isOutlook)
             {
-                OutlookAddin convertToUtf8 = new OutlookAddin();
-                convertToUtf8.convertToUtf8(outlookApplication);
+                new OutlookAddin().convertToUtf8(outlookApplication);
             }
         }
 
@@ -603,16 +593,16 @@ namespace com.dalvarel.spellchecker
                 // offline -> open extension request form
             else
             {
-                string productKey = Utility.getExtensionRequestInfo();
+                string extensionRequestDate = Utility.getExtensionRequestInfo();
 
                 // license expired
-                if (productKey.Equals(""))
+                if (extensionRequestDate.Equals(""))
                 {
                     ValmerelActivate.getInstance().informDateExpiration(true);
                 }
                 else
                 {
-                    ExtentionRequestForm extensionForm = new ExtentionRequestForm(false, productKey);
+                    ExtentionRequestForm extensionForm = new ExtentionRequestForm(false, extensionRequestDate);
                     extensionForm.ShowDialog();
                 }
             }
@@ -672,8 +662,7 @@ namespace com.dalvarel.spellchecker
             {
                 productKey = productKey.Substring(0, 10);
             }
-            productKey = "Лиценз: " + productKey + "XXXX-XXXX-XXXX-XXXX-XXXX";
-            return productKey;
+            return "Лиценз: " + productKey + "XXXX-XXXX-XXXX-XXXX-XXXX";
         }
 
         public Boolean getVisible(IRibbonControl control)
@@ -739,7 +728,7 @@ namespace com.dalvarel.spellchecker
                     string addinkey = @"Software\Microsoft\Office\" + app + @"\AddIns\";
                     Registry.LocalMachine.CreateSubKey(addinkey + _prodId).Close();
                     RegistryKey loaderKey = Registry.LocalMachine.OpenSubKey(addinkey + _prodId, true);
-                    loaderKey.SetValue(@"LoadBehavior", Convert.ToInt32(3));
+                    loaderKey.SetValue(@"LoadBehavior", (int)LoadBehavior.LoadAtStartup);
                     loaderKey.SetValue(@"FriendlyName", _addinFriendlyName);
                     loaderKey.SetValue(@"Description", _addinDescription);
                     loaderKey.Close();
@@ -757,7 +746,7 @@ namespace com.dalvarel.spellchecker
                         string addinkey = @"Software\Microsoft\Office\" + app + @"\AddIns\";
                         Registry.Users.CreateSubKey(lastLoggedInUserSID + "\\" + addinkey + _prodId).Close();
                         RegistryKey loaderKey = Registry.Users.OpenSubKey(lastLoggedInUserSID + "\\" + addinkey + _prodId, true);
-                        loaderKey.SetValue(@"LoadBehavior", Convert.ToInt32(3));
+                        loaderKey.SetValue(@"LoadBehavior", (int)LoadBehavior.LoadAtStartup);
                         loaderKey.SetValue(@"FriendlyName", _addinFriendlyName);
                         loaderKey.SetValue(@"Description", _addinDescription);
                         loaderKey.Close();

@@ -39,16 +39,16 @@ namespace com.dalvarel.spellchecker
 		
 		private static bool checkWin2Char(char ch)
         {
-            int charCode = (int)ch;
+            int charCode = ch;
 
-            List<int> popPulChar = new List<int> { 184, 168, 175, 191, 170, 186, 1111, 1031, 1108, 1028 };
+            List<int> specialCodes = new List<int> { 184, 168, 175, 191, 170, 186, 1111, 1031, 1108, 1028 };
 
             if (256 > charCode && charCode > 191)
             {
                 return true;
             }
 
-            if (popPulChar.Contains(charCode))
+            if (specialCodes.Contains(charCode))
             {
                 return true;
             }
@@ -58,7 +58,7 @@ namespace com.dalvarel.spellchecker
 
         private static char convertChar(char ch)
         {
-            int charCode = (int)ch;
+            int charCode = ch;
            
 
             // Six codes below 192 jump straight to targets above 255, so the shift below skips

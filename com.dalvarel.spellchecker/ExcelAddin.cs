@@ -37,7 +37,6 @@ namespace com.dalvarel.spellchecker
                         {
                             continue;
                         }
-                        string name = sheet.Name;
                         int row = sheet.UsedRange.Row;
                         int column = sheet.UsedRange.Column;
                         // The used range may not start at row 1; one starting at row 3 and

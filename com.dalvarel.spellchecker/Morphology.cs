@@ -326,31 +326,31 @@ namespace com.dalvarel.spellchecker
                     if (grm != "")
                     {
                         addHeaderToView("Холбогдох дүрмүүд:", view);
-                        var iGrm = grm.Split('+');
-                        var gg = "";
-                        foreach (var g in iGrm)
+                        var grammarIds = grm.Split('+');
+                        var text = "";
+                        foreach (var g in grammarIds)
                         {
                             if (g != "")
                             {
-                                var i_gr = int.Parse(g);
-                                var d1 = i_gr % 1000;
-                                var d2 = i_gr / 1000;
-                                if (majorGrammars.ContainsKey(d1))
+                                var grammarId = int.Parse(g);
+                                var rule = grammarId % 1000;
+                                var item = grammarId / 1000;
+                                if (majorGrammars.ContainsKey(rule))
                                 {
-                                    gg = majorGrammars[d1];
-                                    addRowToView(gg, view);
+                                    text = majorGrammars[rule];
+                                    addRowToView(text, view);
                                 }
-                                if (grammars.ContainsKey(i_gr))
+                                if (grammars.ContainsKey(grammarId))
                                 {
-                                    gg = d1.ToString();
-                                    gg += ".";
-                                    if (gg == "700.")
+                                    text = rule.ToString();
+                                    text += ".";
+                                    if (text == "700.")
                                     {
-                                        gg = "";
+                                        text = "";
                                     }
-                                    if (d2 != 0) gg = gg + d2.ToString() + ". ";
-                                    gg += grammars[i_gr];
-                                    addRowToView(gg, view);
+                                    if (item != 0) text = text + item.ToString() + ". ";
+                                    text += grammars[grammarId];
+                                    addRowToView(text, view);
                                 }
                             }
                         }
@@ -369,10 +369,7 @@ namespace com.dalvarel.spellchecker
             if (String.IsNullOrEmpty(word))
                 return false;
 
-            var w = regexMonUTFCapital.Match(word[0].ToString());
-            if (w.Success)
-                return true;
-            return false;
+            return regexMonUTFCapital.Match(word[0].ToString()).Success;
         }
 
         public void addColumnToView(DataGridView view)

@@ -99,14 +99,12 @@ namespace com.dalvarel.spellchecker
 
         internal static string sendToken(string email, string fingerPrint)
         {
-            string status = sendToServer("method=sendtoken&email=" + email + "&fingerprint=" + fingerPrint);
-            return status;
+            return sendToServer("method=sendtoken&email=" + email + "&fingerprint=" + fingerPrint);
         }
 
         internal static string reSendToken(string email, string fingerPrint)
         {
-            string status = sendToServer("method=resendtoken&email=" + email + "&fingerprint=" + fingerPrint);
-            return status;
+            return sendToServer("method=resendtoken&email=" + email + "&fingerprint=" + fingerPrint);
         }
 
         internal static bool confirmToken(string email, string token)

@@ -49,9 +49,6 @@ namespace com.dalvarel.spellchecker
                                 chartData.Activate();
                                 foreach (NetOffice.ExcelApi.Worksheet sheet in ((NetOffice.ExcelApi.Workbook)chartData.Workbook).Sheets)
                                 {
-                                    // Working with individual worksheets
-                                    string sheetName = sheet.Name;
-
                                     // Working with cells
                                     int rFirst = sheet.UsedRange.Row; // Start Row
                                     int cFirst = sheet.UsedRange.Column; // Start Column

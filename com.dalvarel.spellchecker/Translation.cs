@@ -350,11 +350,11 @@ namespace com.dalvarel.spellchecker
             return instance;
         }
 
-        private string xorThis(string CipherText)
+        private string decodeRow(string cipherText)
         {
-            byte[] TextBytes = Convert.FromBase64String(CipherText);
-            byte[] Plaintext = xor(TextBytes, key);
-            return Encoding.UTF8.GetString(Plaintext);
+            byte[] textBytes = Convert.FromBase64String(cipherText);
+            byte[] plainText = xor(textBytes, key);
+            return Encoding.UTF8.GetString(plainText);
         }
 
         private byte[] xor(byte[] text, string key)
@@ -423,13 +423,13 @@ namespace com.dalvarel.spellchecker
                 return;
             }
 
-            int isFirst = 0;
+            int count = 0;
 
             try
             {
-                string[] strQuery = (string[])e.Result;
+                string[] rows = (string[])e.Result;
 
-                if (strQuery == null)
+                if (rows == null)
                 {
                     addRowToView("Үр дүн олдсонгүй", view);
                     return;
@@ -437,7 +437,7 @@ namespace com.dalvarel.spellchecker
 
                 addColumnToView(view);
 
-                if (strQuery.Length == 1)
+                if (rows.Length == 1)
                 {
                     addRowToView("Үр дүн олдсонгүй", view);
                     return;
@@ -445,10 +445,10 @@ namespace com.dalvarel.spellchecker
 
                 addGroupToView("", view);
 
-                foreach (String row in strQuery)
+                foreach (String row in rows)
                 {
-                    isFirst++;
-                    string result = xorThis(row);
+                    count++;
+                    string result = decodeRow(row);
 
                     if (isSeparator(result))
                     {
@@ -456,14 +456,14 @@ namespace com.dalvarel.spellchecker
                     }
                     else
                     {
-                        if (isFirst == 1)
+                        if (count == 1)
                         {
                             addGroupToView("Exact results", view);
                         }
 
                         addToView(result, view);
 
-                        if (isFirst > 20)
+                        if (count > 20)
                         {
                             break;
                         }

@@ -116,8 +116,7 @@ namespace com.dalvarel.spellchecker
             DateTime currentDate = DateTime.Now;
             DateTime lastDate = DateTime.ParseExact(lastReminderValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
 
-            int timeSpan = (int)((currentDate - lastDate).Days);
-            return timeSpan;
+            return (currentDate - lastDate).Days;
         }
 
         internal static void updateLastReminderValue()
@@ -401,7 +400,7 @@ namespace com.dalvarel.spellchecker
                         }
                         if (!foundKey)
                         {
-                            byte[] bQ = Encoding.Unicode.GetBytes("1");
+                            byte[] state = Encoding.Unicode.GetBytes("1");
                             int slot = 2;
                             while (registerPath.GetValue(slot.ToString()) != null)
                             {
@@ -409,7 +408,7 @@ namespace com.dalvarel.spellchecker
                             }
                             registerPath.SetValue(slot.ToString(), "CUSTOM_MN.DIC");
                             registerPath.SetValue(slot + "_culturetag", "mn-MN");
-                            registerPath.SetValue(slot + "_state", bQ, RegistryValueKind.Binary);
+                            registerPath.SetValue(slot + "_state", state, RegistryValueKind.Binary);
                         }
                     }
                 }
@@ -511,17 +510,12 @@ namespace com.dalvarel.spellchecker
                 EventLogEntryType logEntryType = EventLogEntryType.Error;
                 if (!isError) logEntryType = EventLogEntryType.Information;
                 string callerMethod = new StackTrace().GetFrame(1).GetMethod().Name;
-                string sSource;
-                string sLog;
-                string sEvent;
-                sSource = "PelribexDuran";
-                sLog = "Setup";
-                sEvent = msg + " callerMethod: " + callerMethod;
-                if (!EventLog.SourceExists(sSource))
+                string source = "PelribexDuran";
+                if (!EventLog.SourceExists(source))
                 {
-                    EventLog.CreateEventSource(sSource, sLog);
+                    EventLog.CreateEventSource(source, "Setup");
                 }
-                EventLog.WriteEntry(sSource, sEvent, logEntryType, (int)1001);
+                EventLog.WriteEntry(source, msg + " callerMethod: " + callerMethod, logEntryType, 1001);
             }
             catch { }
         }

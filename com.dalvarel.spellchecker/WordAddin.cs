@@ -9,7 +9,6 @@ namespace com.dalvarel.spellchecker
     {
         internal void convertToUtf8(NetOffice.WordApi.Application app)
         {
-            object missing = Type.Missing;
             Document currentDoc = app.ActiveDocument;
             if (MessageBox.Show(currentDoc.Name +  Properties.Resources.AgreeToConvertUnicode, "Microsoft Office Word", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
             {

@@ -13,7 +13,7 @@ namespace com.dalvarel.spellchecker
 {
     public class translateControl : UserControl, ITaskPane
     {
-        private static bool menuInitialiazed = false;
+        private static bool menuInitialized = false;
 
         readonly object missing = Type.Missing;
         readonly object wordUnit = WdUnits.wdWord;
@@ -146,7 +146,7 @@ namespace com.dalvarel.spellchecker
 
         private void addMenuItem()
         {
-            if (!menuInitialiazed)
+            if (!menuInitialized)
             {
                 removeItemsFromContextMenu();
 
@@ -171,7 +171,7 @@ namespace com.dalvarel.spellchecker
                         btnShow.Tag = "morph";
                         btnShow.Caption = "Тайлбар";
 
-                        menuInitialiazed = true;
+                        menuInitialized = true;
                     }
                 }
                 catch (Exception ex)
@@ -206,14 +206,14 @@ namespace com.dalvarel.spellchecker
                         btnTranslate.Delete(true);
                     }
 
-                    btnTranslate = (CommandBarButton)
+                    CommandBarButton btnShow = (CommandBarButton)
                         bar.FindControl(MsoControlType.msoControlButton, missing, "morph", true, true);
-                    if (btnTranslate != null)
+                    if (btnShow != null)
                     {
-                        btnTranslate.Delete(true);
+                        btnShow.Delete(true);
                     }
                     bar.Reset();
-                    menuInitialiazed = false;
+                    menuInitialized = false;
                 }
             }
             catch (Exception ex) { Utility.writeLog(ex.Message); }
