@@ -261,15 +261,15 @@ namespace com.dalvarel.spellchecker
                         else if (d.StartsWith("c."))
                         {
                             cl = d.Substring(2);
-                            var class_ = cl.Split('+');
+                            var classIds = cl.Split('+');
                             form = "";
-                            var lastPart = true;
-                            foreach (var cla in class_)
+                            var firstPart = true;
+                            foreach (var classId in classIds)
                             {
-                                if (cla != "")
+                                if (classId != "")
                                 {
-                                    var iClass = int.Parse(cla);
-                                    if (!lastPart)
+                                    var iClass = int.Parse(classId);
+                                    if (!firstPart)
                                     {
                                         if (classes.ContainsKey(iClass))
                                             cl += " + " + classes[iClass];
@@ -281,7 +281,7 @@ namespace com.dalvarel.spellchecker
                                         if (wordForms.ContainsKey(iClass))
                                             cl = wordForms[iClass];
                                     }
-                                    lastPart = false;
+                                    firstPart = false;
                                 }
                             }
                         }
@@ -290,14 +290,14 @@ namespace com.dalvarel.spellchecker
                             form = d.Substring(2);
                             var forms = form.Split('+');
                             form = "";
-                            var lastPart = true;
+                            var firstPart = true;
                             foreach (var forA in forms)
                             {
                                 if (forA != "")
                                 {
-                                    if (!lastPart) form += " + ";
+                                    if (!firstPart) form += " + ";
                                     form += cyrlat.latinToCyrillic(forA);
-                                    lastPart = false;
+                                    firstPart = false;
                                 }
                             }
                         }

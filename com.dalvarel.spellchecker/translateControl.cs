@@ -16,7 +16,6 @@ namespace com.dalvarel.spellchecker
         private static bool menuInitialized = false;
 
         readonly object missing = Type.Missing;
-        readonly object wordUnit = WdUnits.wdWord;
         
         private NetOffice.WordApi.Application _application;
         private CommandBarButton_ClickEventHandler eventHandler;
@@ -186,7 +185,7 @@ namespace com.dalvarel.spellchecker
         private void appWindowBeforeRightClick(Selection selection, ref bool cancel)
         {
             wordSelection = selection;
-            selection.Expand(wordUnit);
+            selection.Expand(WdUnits.wdWord);
             string txt = selection.Text.Trim().ToLower();
             selection.MoveEnd(WdUnits.wdCharacter, txt.Length - selection.Text.Length);
         }
